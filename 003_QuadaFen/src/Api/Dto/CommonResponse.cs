@@ -1,0 +1,9 @@
+namespace QuadaFen.Api.Dto
+{
+    /// <summary>
+    /// Reply whose result is a plain string, for calls that return no structured data.
+    /// </summary>
+    class CommonResponse : AbstractResponse<string>
+    {
+    }
+}

@@ -1,0 +1,13 @@
+namespace QuadaFen.Api.Dto
+{
+    /// <summary>
+    /// Envelope whose body is a WorkOrderSegmentDto.
+    /// </summary>
+    internal class WorkOrderResponse : AbstractResponse<WorkOrderSegmentDto>
+    {
+        public WorkOrderResponse()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using QuadaFen.Api.Dto;
+
+namespace QuadaFen.Api
+{
+    /// <summary>
+    /// Reply for the equipment list call.
+    /// </summary>
+    class EquipmentListResponse : AbstractResponse<EquipmentListDto>
+    {
+    }
+}

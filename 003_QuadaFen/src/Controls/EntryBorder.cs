@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+
+namespace QuadaFen.Controls
+{
+    /// <summary>
+    /// Adds nothing to Entry; only its distinct type sets it apart.
+    /// </summary>
+    public class EntryBorder : Entry
+    {
+        public EntryBorder()
+        {
+        }
+    }
+}
