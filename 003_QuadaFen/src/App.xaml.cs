@@ -2,7 +2,6 @@ using QuadaFen.Consts;
 using QuadaFen.Models;
 using QuadaFen.PlatformServices;
 using QuadaFen.Services;
-using QuadaFen.Services.Mobile6s;
 using QuadaFen.Util;
 using QuadaFen.ViewModels;
 using QuadaFen.Views;
@@ -43,7 +42,7 @@ namespace QuadaFen
             Logger.o.Info("App OnStart");
             IsAwake = true;
 
-            ITheme theme = ThemeService.I.Current;
+            ThemeService.Mode theme = ThemeService.I.Current;
 
             if (!AuthService.IsPolicyAccept)
             {
@@ -81,7 +80,7 @@ namespace QuadaFen
                     // login branch.
                     await PINService.ResetPIN();
 
-                    bool logOutPage = await AuthService.I.LogoutKeepUser("//IndexPage");
+                    bool logOutPage = await AuthService.I.LogoutKeepUser("//IndexPage", false);
                     // Navigates only when LogoutKeepUser reports true.
                     if (logOutPage)
                     {
@@ -149,7 +148,7 @@ namespace QuadaFen
                         if (!success)
                         {
                             await PINService.ResetPIN();
-                            await AuthService.I.LogoutKeepUser("//IndexPage");
+                            await AuthService.I.LogoutKeepUser("//IndexPage", false);
                         }
                         else
                         {

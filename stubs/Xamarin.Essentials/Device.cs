@@ -69,6 +69,16 @@ namespace Xamarin.Essentials
                 return path;
             }
         }
+
+        public static string AppDataDirectory
+        {
+            get
+            {
+                var path = Path.Combine(Platform.DataDirectory, "appdata");
+                Directory.CreateDirectory(path);
+                return path;
+            }
+        }
     }
 
     public class FileBase

@@ -1,7 +1,7 @@
 using QuadaFen.Resources;
 using System;
 using Xamarin.Forms;
-using static QuadaFen.Consts;
+using QuadaFen.Consts;
 
 namespace QuadaFen.Converter
 {

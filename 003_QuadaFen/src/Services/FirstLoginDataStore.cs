@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Octane.Xamarin.Forms.VideoPlayer;
 using Plugin.Permissions;
 using Rg.Plugins.Popup.Animations;
-using Rg.Plugins.Popup.Extensions;
 using QuadaFen.Api;
 using QuadaFen.Api.Dto;
 using QuadaFen.Models;
@@ -15,7 +13,6 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ZXing.Common;
-using ZXing.Net.Mobile.Forms;
 
 namespace QuadaFen.Services
 {

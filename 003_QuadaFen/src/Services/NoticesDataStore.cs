@@ -1,10 +1,8 @@
 using System;
 using System.Threading.Tasks;
 using System.Collections.Generic;
-using Octane.Xamarin.Forms.VideoPlayer;
 using Plugin.Permissions;
 using Rg.Plugins.Popup.Animations;
-using Rg.Plugins.Popup.Extensions;
 using QuadaFen.Api;
 using QuadaFen.Api.Dto;
 using QuadaFen.Models;
@@ -13,8 +11,6 @@ using QuadaFen.Util;
 using QuadaFen.Views;
 using Xamarin.Forms.Xaml;
 using ZXing.Common;
-using ZXing.Net.Mobile.Forms;
-using QuadaFen.Resources.Localization;
 using Xamarin.Forms;
 
 namespace QuadaFen.Services

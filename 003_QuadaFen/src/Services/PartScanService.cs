@@ -8,8 +8,6 @@ using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using ZXing;
-using ZXing.Mobile;
-using ZXing.Net.Mobile.Forms;
 
 namespace QuadaFen.Services
 {

@@ -1,6 +1,5 @@
 using ExifLib;
 using Newtonsoft.Json;
-using RestSharp.Authenticators;
 using QuadaFen.Api;
 using QuadaFen.Api.Dto;
 using QuadaFen.Consts;
@@ -9,7 +8,6 @@ using QuadaFen.PlatformServices;
 using QuadaFen.Resources;
 using QuadaFen.Services;
 using QuadaFen.Views;
-using SkiaSharp;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -1464,7 +1462,7 @@ namespace QuadaFen.Util
                             if (WitnessInformationResult)
                             {
                                 ResizePicture(originalMachinePlatePath, resizedMachinePlatePath);
-                                faultPictures.WitnessInformation = new PictureInfo { Type = "WitnessInformation", Path = originalMachinePlatePath, ResizedPath = resizedMachinePlatePath, Name = AppResources.VelmefenWitnessInformationAdditionalPhoto, HasPicture = true };
+                                faultPictures.WitnessInformation = new PictureInfo { Type = "WitnessInformation", Path = originalMachinePlatePath, ResizedPath = resizedMachinePlatePath, Name = AppResources.WeichaiWitnessInformationAdditionalPhoto, HasPicture = true };
                             }
                             else
                             {
@@ -1597,7 +1595,7 @@ namespace QuadaFen.Util
                         case "WitnessInformation":
                             if (await ApiHelper.DownloadPicture(segno,"WitnessInformation", FaultPicture.Basepath + segno +  "WitnessInformation.jpg"))
                             {
-                                faultPictures.WitnessInformation = new PictureInfo { Type="WitnessInformation" ,Path = FaultPicture.Basepath + segno + "WitnessInformation.jpg", Name = AppResources.VelmefenWitnessInformationAdditionalPhoto,HasPicture = true };
+                                faultPictures.WitnessInformation = new PictureInfo { Type="WitnessInformation" ,Path = FaultPicture.Basepath + segno + "WitnessInformation.jpg", Name = AppResources.WeichaiWitnessInformationAdditionalPhoto,HasPicture = true };
                             }
                             break;
                         case "EnginePlate":
@@ -1674,7 +1672,7 @@ namespace QuadaFen.Util
             }
             if (await ApiHelper.DownloadPicture(segno,"WitnessInformation", FaultPicture.Basepath + segno +  "WitnessInformation.jpg"))
             {
-                faultPictures.WitnessInformation = new PictureInfo {Type = "WitnessInformation" ,Path = FaultPicture.Basepath + segno + "WitnessInformation.jpg", Name = AppResources.VelmefenWitnessInformationAdditionalPhoto, HasPicture = true };
+                faultPictures.WitnessInformation = new PictureInfo {Type = "WitnessInformation" ,Path = FaultPicture.Basepath + segno + "WitnessInformation.jpg", Name = AppResources.WeichaiWitnessInformationAdditionalPhoto, HasPicture = true };
             }
             if (await ApiHelper.DownloadPicture(segno,"EnginePlate", FaultPicture.Basepath + segno +  "EnginePlate.jpg"))
             {

@@ -1,5 +1,4 @@
 using Xamarin.Essentials;
-using static Xamarin.Essentials.Permissions;
 
 using QuadaFen.Services;
 using QuadaFen.Util;

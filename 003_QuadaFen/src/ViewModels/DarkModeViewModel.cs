@@ -1,5 +1,5 @@
 using Xamarin.Forms;
-using QuadaFen.Services.ThemeService;
+using static QuadaFen.Services.ThemeService;
 
 namespace QuadaFen.ViewModels {
     public class DarkModeViewModel : BaseViewModel {

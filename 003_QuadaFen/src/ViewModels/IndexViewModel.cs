@@ -10,7 +10,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using static QuadaFen.Services.ThemeService.OSThemeService;
 using QuadaFen.Util;
 using QuadaFen.Views;
 
@@ -98,7 +97,7 @@ namespace QuadaFen.ViewModels
         {
             Logger.o.Info("IndexViewModel constructor");
 
-            SetStatusBarBackgroundColor((Color)Xamarin.Forms.Application.Current.Resources["PageBackgroundColor"]);
+            ThemeService.OSThemeService.SetStatusBarBackgroundColor((Color)Xamarin.Forms.Application.Current.Resources["PageBackgroundColor"]);
 
             WorkOrderItems = new ObservableCollection<WorkOrder>();
             CurrentWorkOrderItems = new ObservableCollection<WorkOrder>();
@@ -173,7 +172,7 @@ namespace QuadaFen.ViewModels
             Logger.o.Info(Utility.IsEN());
             // MILAREX accounts always show a fixed company name; other users get the dealer name
             // in the current language.
-            Dealer = "MILAREX".Equals(AuthService.I.UserProfile.UserType) ? AppResources.BellatecLtd :
+            Dealer = "MILAREX".Equals(AuthService.I.UserProfile.UserType) ? AppResources.CaterpillarLtd :
                 Utility.IsEN() ? profile.DealerName_EN :
                 profile.DealerName_CN;
         }

@@ -19,6 +19,12 @@ namespace QuadaFen.ViewModels
     /// </summary>
     class MultiPickerViewModel : BaseViewModel
     {
+        /// <summary>
+        /// Names of the MessagingCenter messages this view model sends with the chosen location.
+        /// </summary>
+        public const string SetValue = "SetValue";
+        public const string SetLocationCode = "SetLocationCode";
+
         readonly FullyObservableCollection<MultPickerItem> AllItems;
         public FullyObservableCollection<MultPickerItem> DisplayedItems { get; set; }
         public Command ToggleItemCommand { get; }

@@ -383,7 +383,7 @@ namespace QuadaFen.ViewModels
 
                 // Items.Count is passed as the offset, so the next page starts after the rows
                 // already shown.
-                var page = await DataStore.GetItemsByConditionsAsync(SearchCriteria, newNotificationType, newPublishDateFrom, newPublishDateTo, newExpireDateFrom, newExpireDateTo, Items.Count);
+                var page = await DataStore.GetItemsByConditionsAsync(SearchCriteria, newNotificationType, newPublishDateFrom, newPublishDateTo, newExpireDateFrom, newExpireDateTo, Items.Count, 10);
 
 
                 if (page.NoticeList == null)

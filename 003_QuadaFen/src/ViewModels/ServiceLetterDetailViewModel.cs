@@ -11,7 +11,6 @@ using System;
 using System.IO;
 using System.Threading.Tasks;
 using System.Diagnostics.CodeAnalysis;
-using NLog;
 using System.Runtime.CompilerServices;
 
 namespace QuadaFen.ViewModels
@@ -98,17 +97,17 @@ namespace QuadaFen.ViewModels
                     {
                         Logger.o.Info("OnDownloadCommand" + ex.Message);
 
-                        await PopupToast.Display(AppResources.DownloadFailed);
+                        await PopupToast.Display(AppResources.EBookDownloadFailed);
                     }
                 }
                 else
                 {
-                    await PopupToast.Display(AppResources.DownloadFailed);
+                    await PopupToast.Display(AppResources.EBookDownloadFailed);
                 }
             }
             else
             {
-                await PopupToast.Display(AppResources.DownloadFailed);
+                await PopupToast.Display(AppResources.EBookDownloadFailed);
             }
         }
 

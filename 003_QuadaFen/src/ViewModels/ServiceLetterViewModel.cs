@@ -344,8 +344,8 @@ namespace QuadaFen.ViewModels
                                                                null,   //PeriodEnd
                                                                null,   //IssueStartDate
                                                                null,   //IssueEndDate
-                                                               offset: Items.Count,
-                                                               limit: 10);  // mximum number of records that client can receive per page = 10
+                                                               skipCount: Items.Count,
+                                                               requestedAmount: 10);  // mximum number of records that client can receive per page = 10
 
             // A null list or a zero amount is treated as no data: Count goes to 0 and the empty
             // state shows.

@@ -6,6 +6,7 @@ using Xamarin.Forms;
 
 using QuadaFen.Api;
 using QuadaFen.Consts;
+using QuadaFen.PlatformServices;
 using QuadaFen.Resources;
 using QuadaFen.Services;
 using QuadaFen.Util;

@@ -65,6 +65,16 @@ namespace QuadaFen.ViewModels
             return viewModelInstance;
         }
 
+        public WorkOrderDetailViewModel GetViewModel<T>() where T : WorkOrderDetailViewModel
+        {
+            return GetViewModel(typeof(T));
+        }
+
+        public WorkOrderDetailViewModel GetViewModel<T>(string pageType, string workOrderNo, string workOrderSegmentNo) where T : WorkOrderDetailViewModel
+        {
+            return GetViewModel(typeof(T), pageType, workOrderNo, workOrderSegmentNo);
+        }
+
         public void Clear()
         {
             dictionary.Clear();

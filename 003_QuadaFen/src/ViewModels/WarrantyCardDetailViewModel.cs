@@ -230,7 +230,7 @@ namespace QuadaFen.ViewModels
             get => dealerComments;
             set => SetProperty(ref dealerComments, value);
         }
-        public string MilarexComments
+        public string CqlComments
         {
             get => milarexComments;
             set => SetProperty(ref milarexComments, value);
@@ -420,7 +420,7 @@ namespace QuadaFen.ViewModels
             this.BuyoutTypes = card.BuyoutTypes;
             this.RemoteInformationProcessing = card.RemoteInformationProcessing;
             this.DealerComments = card.DealerComments;
-            this.MilarexComments = card.MilarexComments;
+            this.CqlComments = card.CqlComments;
             this.EndCustomerCode = card.EndCustomerCode;
             this.EndCustomerName = card.EndCustomerName;
             this.Country = card.Country;

@@ -8,7 +8,6 @@ using System;
 using Rg.Plugins.Popup.Services;
 using QuadaFen.Views;
 using QuadaFen.Resources;
-using static QuadaFen.Util.Constant;
 using QuadaFen.Util;
 using Newtonsoft.Json;
 using QuadaFen.Api.Dto;
@@ -245,10 +244,10 @@ namespace QuadaFen.ViewModels
             // The offset equals the number of items already held. For example, with 20 items
             // loaded the request asks for items 20 to 29.
             var resultVar = await DataStore.SearchItemsByMachineNoAsync(
-                machineType: PageType, 
+                approvalStatus: PageType, 
                 machineNo: warrantyCardFilter.SearchCriteria, 
-                _pageOffset: WarrantyCardListItems.Count, 
-                _pageSize: 10);
+                offset: WarrantyCardListItems.Count, 
+                limit: 10);
             // A zero Amount is treated like no data: the page's items are not added and Count
             // drops to 0.
             if (resultVar.Data != null && resultVar.Amount > 0)

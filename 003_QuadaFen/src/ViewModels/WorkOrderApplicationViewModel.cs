@@ -3,7 +3,6 @@ using QuadaFen.Models;
 using System.Threading.Tasks;
 using System.Collections.ObjectModel;
 using Xamarin.Forms;
-using static QuadaFen.Util.Constant;
 using QuadaFen.Services;
 using QuadaFen.Util;
 using QuadaFen.Resources;

@@ -15,7 +15,6 @@ using Rg.Plugins.Popup.Services;
 using System.Collections.ObjectModel;
 using QuadaFen.Api;
 using Rg.Plugins.Popup.Pages;
-using QuadaFen.Services.QRCodeService;
 using System.Threading;
 
 namespace QuadaFen.ViewModels

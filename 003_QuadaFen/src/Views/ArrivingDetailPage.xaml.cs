@@ -15,7 +15,7 @@ namespace QuadaFen.Views
             // their constructors.
             InitializeComponent();
 
-            Children.Add(new ArrivingPage(viewModel) { Title = Resources.AppResources.Detail });
+            Children.Add(new ArrivingPage(viewModel) { Title = QuadaFen.Resources.AppResources.Detail });
 
             Children.Add(new WorkOrderLogPage());
 

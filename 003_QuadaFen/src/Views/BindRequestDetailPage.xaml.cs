@@ -1,9 +1,4 @@
-using ExifLib;
-using QuadaFen.ApiServices;
-using QuadaFen.Common;
-using QuadaFen.Enums;
 using QuadaFen.Models;
-using QuadaFen.Statics;
 using QuadaFen.ViewModels;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -13,5 +8,11 @@ namespace QuadaFen.Views
 {
     public partial class BindRequestDetailPage : ContentPage
     {
+        public BindRequestDetailPage(long id)
+        {
+            InitializeComponent();
+            BindingContext = new BindRequestDetailViewModel(id);
+            ApplyApproveBindings(ApproveButton);
+        }
     }
 }

@@ -1,4 +1,4 @@
-using QuadaFen.Util.Logger;
+using QuadaFen.Util;
 using QuadaFen.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -10,7 +10,7 @@ namespace QuadaFen.Views
     {
         public ConfigurationInfoPage(EquipmentDetailViewModel viewModel)
         {
-            Log.Info("ConfigurationInfoPage constructor");
+            Logger.o.Info("ConfigurationInfoPage constructor");
             InitializeComponent();
             // The XAML's compiled bindings expect this view model type; its
             // EquipmentConfigurationList supplies the cards.

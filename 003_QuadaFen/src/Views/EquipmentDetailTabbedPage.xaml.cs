@@ -1,4 +1,4 @@
-using QuadaFen.Services.ThemeService;
+using static QuadaFen.Services.ThemeService;
 using QuadaFen.Util;
 using QuadaFen.ViewModels;
 using Xamarin.Forms;

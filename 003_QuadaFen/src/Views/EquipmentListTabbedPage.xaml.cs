@@ -1,9 +1,7 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Rg.Plugins.Popup.Extensions;
 
 using QuadaFen.Controls;
-using QuadaFen.Views.Main;
 using QuadaFen.Resources;
 
 namespace QuadaFen.Views

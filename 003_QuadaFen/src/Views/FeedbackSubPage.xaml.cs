@@ -23,7 +23,7 @@ namespace QuadaFen.Views
         /// </summary>
         public FeedbackSubPage()
         {
-            NLog.Logger logger = Util.Logger.o;
+            NLog.ILogger logger = Util.Logger.o;
             logger.Info("FeedbackSubPage");
             InitializeComponent();
 
@@ -44,7 +44,7 @@ namespace QuadaFen.Views
 
         private async void RegularMaintenanceFrame_Tapped(object sender, EventArgs e)
         {
-            NLog.Logger logger = Util.Logger.o;
+            NLog.ILogger logger = Util.Logger.o;
             logger.Info("FeedbackSubPage.RegularMaintenanceFrame_Tapped");
             // Debounce: a tap within 500 ms of the previous accepted tap on any of the four frames
             // is ignored, since lastTapTime is shared by all handlers.
@@ -62,12 +62,12 @@ namespace QuadaFen.Views
             // The push happens only after this fetch completes, so taps spread more than 500 ms
             // apart can both pass the stack check before either page is pushed.
             string callbackString = await ApiHelper.GetCallbackString("PeriodParts", true);
-            await Shell.Current.Navigation.PushAsync(new FeedbackDetailPage(callbackString, Resources.AppResources.FeedbackRegularMaintenance));
+            await Shell.Current.Navigation.PushAsync(new FeedbackDetailPage(callbackString, QuadaFen.Resources.AppResources.FeedbackRegularMaintenance));
         }
 
         private async void WarrantyCardFrame_Tapped(object sender, EventArgs e)
         {
-            NLog.Logger logger = Util.Logger.o;
+            NLog.ILogger logger = Util.Logger.o;
             logger.Info("FeedbackSubPage.WarrantyCardFrame_Tapped");
             if (lastTapTime != null && ((DateTime)lastTapTime).AddMilliseconds(500) > DateTime.Now)
                 return;
@@ -79,12 +79,12 @@ namespace QuadaFen.Views
                 return;
 
             string callbackString = await ApiHelper.GetCallbackString("WarrantyCard", true);
-            await Shell.Current.Navigation.PushAsync(new FeedbackDetailPage(callbackString, Resources.AppResources.FeedbackWarrantyCard));
+            await Shell.Current.Navigation.PushAsync(new FeedbackDetailPage(callbackString, QuadaFen.Resources.AppResources.FeedbackWarrantyCard));
         }
 
         private async void WarrantyPartsFrame_Tapped(object sender, EventArgs e)
         {
-            NLog.Logger logger = Util.Logger.o;
+            NLog.ILogger logger = Util.Logger.o;
             logger.Info("FeedbackSubPage.WarrantyPartsFrame_Tapped");
             if (lastTapTime != null && ((DateTime)lastTapTime).AddMilliseconds(500) > DateTime.Now)
                 return;
@@ -96,12 +96,12 @@ namespace QuadaFen.Views
                 return;
 
             string callbackString = await ApiHelper.GetCallbackString("FreeWarrantyParts", true);
-            await Shell.Current.Navigation.PushAsync(new FeedbackDetailPage(callbackString, Resources.AppResources.FeedbackWarrantyParts));
+            await Shell.Current.Navigation.PushAsync(new FeedbackDetailPage(callbackString, QuadaFen.Resources.AppResources.FeedbackWarrantyParts));
         }
 
         private async void ServiceReportFrame_Tapped(object sender, EventArgs e)
         {
-            NLog.Logger logger = Util.Logger.o;
+            NLog.ILogger logger = Util.Logger.o;
             logger.Info("FeedbackSubPage.ServiceReportFrame_Tapped");
             // prevent too fast click
             if (lastTapTime != null && ((DateTime)lastTapTime).AddMilliseconds(500) > DateTime.Now)
@@ -116,7 +116,7 @@ namespace QuadaFen.Views
             // Each category differs only in the key passed here and the title resource given to
             // the detail page.
             string callbackString = await ApiHelper.GetCallbackString("ServiceReport", true);
-            await Shell.Current.Navigation.PushAsync(new FeedbackDetailPage(callbackString, Resources.AppResources.FeedbackServiceReport));
+            await Shell.Current.Navigation.PushAsync(new FeedbackDetailPage(callbackString, QuadaFen.Resources.AppResources.FeedbackServiceReport));
         }
     }
 }

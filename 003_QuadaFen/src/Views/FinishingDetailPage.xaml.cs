@@ -1,5 +1,4 @@
 using System;
-using QuadaFen.Helpers;
 using QuadaFen.Resources;
 using QuadaFen.ViewModels;
 using Xamarin.Forms;
@@ -65,7 +64,7 @@ namespace QuadaFen.Views
             {
                 // Returns true for the first button (keep editing), which cancels leaving;
                 // choosing quit lets the page close and drop the edits.
-                isCancel = await Helpers.PopupAlert.DisplayAsync(AppResources.Notice, AppResources.UnsavedDataWarning, AppResources.ContinueEdit, AppResources.Quit);
+                isCancel = await PopupAlert.DisplayAsync(AppResources.Notice, AppResources.UnsavedDataWarning, AppResources.ContinueEdit, AppResources.Quit);
             }
 
             // The result is set on every path, so whoever awaits the closing decision is never

@@ -21,6 +21,7 @@ namespace QuadaFen.Views
             // to the same instance.
             BindingContext = _viewModel = myDetailViewModel;
             InitializeComponent();
+            ApplyPictureBindings();
         }
 
         public FinishingPage(string pageType, string workOrderNo, string workOrderSegmentNo = null)
@@ -29,6 +30,62 @@ namespace QuadaFen.Views
             // and optional segment number. OnDisappearing clears that factory.
             BindingContext = _viewModel = ViewModelFactory.Factory.GetViewModel(typeof(WorkOrderDetailViewModel),pageType, workOrderNo, workOrderSegmentNo);
             InitializeComponent();
+            ApplyPictureBindings();
+        }
+
+        /// <summary>
+        /// Each photo slot binds its thumbnail to the resized path rather than the full-size file.
+        /// </summary>
+        private void ApplyPictureBindings()
+        {
+            // These paths are plain strings resolved against whatever BindingContext the page
+            // gets, so renaming a property on the picture objects breaks the binding silently,
+            // with no compile error.
+            WorkingHourImageButton.SetBinding(ImageButton.SourceProperty, "Pictures.WorkingHour.ResizedPath");
+            // Each delete button shows only while its slot holds a picture, so a technician can
+            // remove only a photo that exists.
+            WorkingHourDeleteImageButton.SetBinding(IsVisibleProperty, "Pictures.WorkingHour.HasPicture");
+
+            RepairingSpotImageButton.SetBinding(ImageButton.SourceProperty, "Pictures.RepairingSpot.ResizedPath");
+            RepairingSpotDeleteImageButton.SetBinding(IsVisibleProperty, "Pictures.RepairingSpot.HasPicture");
+
+            RepairingPartsOverviewImageButton.SetBinding(ImageButton.SourceProperty, "Pictures.RepairingPartsOverview.ResizedPath");
+            RepairingPartsOverviewDeleteImageButton.SetBinding(IsVisibleProperty, "Pictures.RepairingPartsOverview.HasPicture");
+
+            EnginePlateImageButton.SetBinding(ImageButton.SourceProperty, "Pictures.EnginePlate.ResizedPath");
+            EnginePlateDeleteImageButton.SetBinding(IsVisibleProperty, "Pictures.EnginePlate.HasPicture");
+
+            CustomerWithWarrantyCardImageButton.SetBinding(ImageButton.SourceProperty, "Pictures.CustomerWithWarrantyCard.ResizedPath");
+            CustomerWithWarrantyCardDeleteImageButton.SetBinding(IsVisibleProperty, "Pictures.CustomerWithWarrantyCard.HasPicture");
+
+            OldPartsTagImageButton.SetBinding(ImageButton.SourceProperty, "Pictures.OldPartsTag.ResizedPath");
+            OldPartsDeleteImageButton.SetBinding(IsVisibleProperty, "Pictures.OldPartsTag.HasPicture");
+
+            NewPartsTagImageButton.SetBinding(ImageButton.SourceProperty, "Pictures.NewPartsTag.ResizedPath");
+
+            // The slots and buttons below use the shared bindings of the other partial file.
+            NewPartsTagDeleteImageButton.SetBinding(IsVisibleProperty, NewPartsTagHasPictureBinding);
+
+            FinalDisassemblyOverviewImageButton.SetBinding(ImageButton.SourceProperty, FinalDisassemblyOverviewPathBinding);
+            FinalDisassemblyOverviewDeleteImageButton.SetBinding(IsVisibleProperty, FinalDisassemblyOverviewHasPictureBinding);
+
+            ScenePhotoImageButton.SetBinding(ImageButton.SourceProperty, ScenePhotoPathBinding);
+            ScenePhotoDeleteImageButton.SetBinding(IsVisibleProperty, ScenePhotoHasPictureBinding);
+
+            ComponentPartsPlateImageButton.SetBinding(ImageButton.SourceProperty, ComponentPartsPlatePathBinding);
+            ComponentPartsPlateDeleteImageButton.SetBinding(IsVisibleProperty, ComponentPartsPlateHasPictureBinding);
+
+            WitnessInformationImageButton.SetBinding(ImageButton.SourceProperty, WitnessInformationPathBinding);
+            WitnessInformationDeleteImageButton.SetBinding(IsVisibleProperty, WitnessInformationHasPictureBinding);
+
+            TempLeaveButton.SetBinding(Button.CommandProperty, TempLeaveCommandBinding);
+            TempLeaveButton.SetBinding(IsVisibleProperty, IsExecutableBinding);
+            TempLeaveButton.SetBinding(IsEnabledProperty, IsButtonEnabledBinding);
+            FinishButton.SetBinding(Button.CommandProperty, FinishCommandBinding);
+            FinishButton.SetBinding(IsVisibleProperty, IsExecutableBinding);
+            FinishButton.SetBinding(IsEnabledProperty, IsButtonEnabledBinding);
+            UpdateButton.SetBinding(IsVisibleProperty, IsEditableBinding);
+            UpdateButton.SetBinding(IsEnabledProperty, IsButtonEnabledBinding);
         }
 
         protected override void OnAppearing()
@@ -262,7 +319,7 @@ namespace QuadaFen.Views
                             ResizedPath = sFileResizedName,
                             Base64Code = null,
                             HasPicture = true,
-                            Name = AppResources.VelmefenWitnessInformationAdditionalPhoto
+                            Name = AppResources.WeichaiWitnessInformationAdditionalPhoto
                         };
                         break;
                     case "EnginePlateImageButton":

@@ -1,5 +1,3 @@
-using Rg.Plugins.Popup.Extensions;
-using QuadaFen.Popup;
 using QuadaFen.Resources;
 using QuadaFen.Services;
 using Xamarin.Forms;
@@ -36,6 +34,17 @@ namespace QuadaFen.Views
         private WebView WebViewPreview;
 
         #endregion
+
+        private WebFrame WebPreview;
+
+        /// <summary>
+        /// Set from the "isfirsttime" query: the consent terms show only when it is "true", so the
+        /// page otherwise stays the plain welcome screen.
+        /// </summary>
+        public string IsFirstTime
+        {
+            set => TermsGrid.IsVisible = bool.TryParse(value, out bool isFirstTime) && isFirstTime;
+        }
 
         #region Begin Constructor
         public FirstTimePage()
@@ -458,11 +467,13 @@ namespace QuadaFen.Views
         #region Button Events
 
         /// <summary>
-        /// Shows the bars again that the layout hid, then navigates to an absolute "///" route so
-        /// this page is not left on the back stack.
+        /// Records the accepted policy so later starts skip this page, shows the bars again that
+        /// the layout hid, then navigates to an absolute "///" route so this page is not left on
+        /// the back stack.
         /// </summary>
         void SignInButton_Clicked(object sender, System.EventArgs e)
         {
+            AuthService.IsPolicyAccept = true;
             Shell.SetTabBarIsVisible(this, true);
             Shell.SetNavBarIsVisible(this, true);
             Shell.Current.GoToAsync($"///{StaticTexts.LoginPage}");

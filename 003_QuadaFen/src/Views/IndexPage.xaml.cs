@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using QuadaFen.ViewModels;
 using Xamarin.Forms;
 using QuadaFen.Services;
-using static QuadaFen.Util.Enums;
 using QuadaFen.Resources;
 using QuadaFen.Api;
 using QuadaFen.Util;
@@ -24,6 +23,10 @@ namespace QuadaFen.Views
         {
             Logger.o.Info("IndexPage constructor");
             InitializeComponent();
+            // Runs after InitializeComponent, because the named controls are only created there;
+            // the paths bind to whatever BindingContext the page gets later.
+            ApplyBindings();
+            BindableLayout.SetItemTemplate(WorkOrderItemsLayout, CreateWorkOrderItemTemplate());
 
             indexViewMode = new IndexViewModel();
 
@@ -73,6 +76,21 @@ namespace QuadaFen.Views
                 if (hasUpdate)
                     UpdateUserPermissions();
             });
+        }
+
+        /// <summary>
+        /// Binds the named controls to the IndexViewModel
+        /// </summary>
+        private void ApplyBindings()
+        {
+            HomepageRefreshView.SetBinding(RefreshView.IsRefreshingProperty, "IsRefreshing");
+            HomepageRefreshView.SetBinding(RefreshView.CommandProperty, "RefreshCommand");
+
+            DispatchingCountLabel.SetBinding(Label.TextProperty, "DispatchingCount");
+            DeparturingCountLabel.SetBinding(Label.TextProperty, "DeparturingCount");
+            ExecutingCountLabel.SetBinding(Label.TextProperty, "ExecutingCount");
+
+            WorkOrderNoLabel.SetBinding(Label.TextProperty, "WorkOrderNo");
         }
 
         /// <summary>

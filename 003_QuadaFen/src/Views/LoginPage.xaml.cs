@@ -2,6 +2,7 @@ using QuadaFen.Api;
 using QuadaFen.Consts;
 using QuadaFen.Controls;
 using QuadaFen.Resources;
+using QuadaFen.PlatformServices;
 using QuadaFen.Util;
 using System;
 using System.Threading;
@@ -66,6 +67,14 @@ namespace QuadaFen.Views
         }
 
         private readonly SemaphoreSlim semaphoreSlim = new SemaphoreSlim(1, 1);
+
+        /// <summary>
+        /// For the "LoginPage" shell route, which FirstTimePage opens after consent; a successful
+        /// sign-in then goes on to the home page.
+        /// </summary>
+        public LoginPage() : this("//IndexPage")
+        {
+        }
 
         public LoginPage(string nextPageUri,
                     bool shouldNotLogout = true,
@@ -194,7 +203,7 @@ namespace QuadaFen.Views
             }
         }
 
-        async void WebViewLogin_LoadingPage(object sender, WebViewSaveCookie.WebViewLoadingEventArgs e)
+        async void WebViewLogin_LoadingPage(object sender, HybridWebView.WebViewLoadingEventArgs e)
         {
             string url = e.Url;
 

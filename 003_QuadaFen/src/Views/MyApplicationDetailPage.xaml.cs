@@ -1,4 +1,3 @@
-using Octane.Xamarin.Forms.VideoPlayer;
 using QuadaFen.Resources;
 using QuadaFen.ViewModels;
 using System;

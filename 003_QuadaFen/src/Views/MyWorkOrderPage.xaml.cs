@@ -7,15 +7,11 @@ using Xamarin.Forms.Xaml;
 
 // Resources
 using QuadaFen.Resources;
-using QuadaFen.ServiceClient;
 using QuadaFen.ViewModels;
 using QuadaFen.Controls;
-using QuadaFen.ViewModels.DataBase;
-using QuadaFen.Views.DAR;
 using QuadaFen.Services;
 using QuadaFen.Views.WorkOrderViews;
 using QuadaFen.Util;
-using QuadaFen.Model;
 
 namespace QuadaFen.Views
 {
@@ -133,10 +129,10 @@ namespace QuadaFen.Views
         /// </summary>
         async Task UpdateSubPages()
         {
-            await orderTakenViewModel.ExecuteLoadItemsCommand(_ensureLoad: false);
-            await departuringViewModel.ExecuteLoadItemsCommand(_ensureLoad: false);
-            await executingViewModel.ExecuteLoadItemsCommand(_ensureLoad: false);
-            await temporaryFinishedViewModel.ExecuteLoadItemsCommand(_ensureLoad: false);
+            await orderTakenViewModel.ExecuteLoadItemsCommand(shouldReloadCount: false);
+            await departuringViewModel.ExecuteLoadItemsCommand(shouldReloadCount: false);
+            await executingViewModel.ExecuteLoadItemsCommand(shouldReloadCount: false);
+            await temporaryFinishedViewModel.ExecuteLoadItemsCommand(shouldReloadCount: false);
 
 
         }

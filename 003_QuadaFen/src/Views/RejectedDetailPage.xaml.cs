@@ -1,5 +1,4 @@
 using QuadaFen.Controls;
-using QuadaFen.Utility;
 using QuadaFen.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
@@ -25,7 +24,7 @@ namespace QuadaFen.Views
             BindingContext = viewModel;
             InitializeComponent();
 
-            this.Children.Add(new RejectedPage(viewModel) { Title = Resources.AppResources.Detail });
+            this.Children.Add(new RejectedPage(viewModel) { Title = QuadaFen.Resources.AppResources.Detail });
             this.Children.Add(new WorkOrderLogPage());
         }
 

@@ -5,14 +5,14 @@ using Xamarin.Forms.Xaml;
 using Newtonsoft.Json;
 
 using QuadaFen.Controls;
+using QuadaFen.PlatformServices;
 using QuadaFen.Util;
 using QuadaFen.Consts;
 using QuadaFen.ViewModels;
 using QuadaFen.Services;
 using QuadaFen.Resources;
 
-using QuadaFen.Controls.WebViewSaveCookie;
-using static QuadaFen.Controls.WebViewSaveCookie.WebViewSaveCookie;
+using static QuadaFen.Controls.HybridWebView;
 
 
 namespace QuadaFen.Views

@@ -2,6 +2,7 @@ using QuadaFen.Consts;
 using QuadaFen.Controls;
 using QuadaFen.Resources;
 using QuadaFen.Services;
+using QuadaFen.PlatformServices;
 using QuadaFen.Util;
 using QuadaFen.ViewModels;
 using Newtonsoft.Json;

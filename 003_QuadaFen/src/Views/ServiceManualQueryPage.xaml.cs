@@ -4,6 +4,7 @@ using QuadaFen.Consts;
 using QuadaFen.Models;
 using QuadaFen.Resources;
 using QuadaFen.Services;
+using QuadaFen.PlatformServices;
 using QuadaFen.Util;
 using QuadaFen.ViewModels;
 using System;

@@ -21,7 +21,7 @@ namespace QuadaFen.Views
 
             // All three tabs share one view model instance; only the first tab gets its title
             // here.
-            Children.Add(new TemporaryFinishedPage(viewModel){ Title = Resources.AppResources.Detail });
+            Children.Add(new TemporaryFinishedPage(viewModel){ Title = QuadaFen.Resources.AppResources.Detail });
             Children.Add(new FaultPicPage(viewModel));
             Children.Add(new WorkOrderLogPage(viewModel));
         }

@@ -1,5 +1,5 @@
 using QuadaFen.Api.Dto;
-using QuadaFen.Util.Logger;
+using QuadaFen.Util;
 using QuadaFen.ViewModels;
 using System;
 using Xamarin.Forms;
@@ -18,7 +18,7 @@ namespace QuadaFen.Views
 
         public UnbindListPage()
         {
-            Log.Info("UnbindListPage");
+            Logger.o.Info("UnbindListPage");
             InitializeComponent();
             unbindListViewModel = new UnbindListViewModel();
             BindingContext = unbindListViewModel;

@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using QuadaFen.ViewModels;
-using QuadaFen.CustomControls;
 using QuadaFen.Resources;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
@@ -18,6 +17,12 @@ namespace QuadaFen.Views
         public WarrantyCustomerInfoPage()
         {
             InitializeComponent();
+        }
+
+        public WarrantyCustomerInfoPage(WarrantyCardDetailViewModel vm) : this()
+        {
+            Title = AppResources.CustomerInfo;
+            BindingContext = vm;
         }
 
         private void InitializeComponent()

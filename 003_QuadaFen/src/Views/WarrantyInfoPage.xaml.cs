@@ -1,4 +1,4 @@
-using QuadaFen.Common;
+using QuadaFen.Resources;
 using QuadaFen.ViewModels;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -19,6 +19,12 @@ namespace QuadaFen.Views
         public WarrantyInfoPage()
         {
             InitializeComponent();
+        }
+
+        public WarrantyInfoPage(WarrantyCardDetailViewModel vm) : this()
+        {
+            Title = AppResources.WarrantyInfo;
+            BindingContext = vm;
         }
 
         WarrantyCardDetailViewModel ViewModel => BindingContext as WarrantyCardDetailViewModel;

@@ -3,7 +3,6 @@ using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Rg.Plugins.Popup.Extensions;
 using QuadaFen.ViewModels;
 using QuadaFen.Models;
 using QuadaFen.Services;
@@ -32,6 +31,8 @@ namespace QuadaFen.Views
 			// the caller's instance, with no copy kept.
 			BindingContext = allWorkOrderViewModel = allWorkOrderVM;
 			popupResult = false;
+			ChangeFromBackground();
+			ChangeSiteOrNotBackground();
 			// The frame colours are assigned in code rather than bound, so a theme change has to
 			// repaint both option groups from the new resources.
 			MessagingCenter.Subscribe<ThemeService>(this, "ThemeChanged", (sender) =>

@@ -1,5 +1,3 @@
-using QuadaFen.Api.Context;
-using QuadaFen.Dao.Context;
 using System.Collections.Generic;
 
 namespace QuadaFen.Api.Dto

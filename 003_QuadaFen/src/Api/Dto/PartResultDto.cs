@@ -1,5 +1,3 @@
-using QuadaFen.Dao.DBModel;
-using QuadaFen.Model;
 using System.Runtime.Serialization;
 
 namespace QuadaFen.Api.Dto

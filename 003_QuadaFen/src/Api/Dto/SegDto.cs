@@ -1,5 +1,4 @@
 using QuadaFen.Api.Dto;
-using QuadaFen.Model;
 
 namespace QuadaFen.Api.Dto
 {

@@ -1,5 +1,4 @@
 using System.Runtime.Serialization;
-using QuadaFen.Model;
 using System.Collections.Generic;
 
 namespace QuadaFen.Api.Dto

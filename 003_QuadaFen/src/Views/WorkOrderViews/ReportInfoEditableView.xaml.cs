@@ -1,3 +1,4 @@
+using QuadaFen.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -11,8 +12,18 @@ namespace QuadaFen.Views.WorkOrderViews
         /// </summary>
         public ReportInfoEditableView()
         {
-            // Must run first: named elements stay null until the XAML loads.
+            // Runs before subscribing so TopLevelLayout exists when a refresh arrives.
             InitializeComponent();
+            // Images reload whenever a ThemeService sends "ThemeChanged"; the sender must use this
+            // exact message name.
+            MessagingCenter.Subscribe<ThemeService>(this, "ThemeChanged", (sender) => { RefreshImages(); });
+
+        }
+
+        void RefreshImages()
+        {
+            ThemeService.ReloadImages(TopLevelLayout);
         }
     }
+
 }

@@ -1,6 +1,4 @@
-using Rg.Plugins.Popup.Extensions;
 using QuadaFen.Controls;
-using QuadaFen.Controls.TopTabView;
 using QuadaFen.Models;
 using QuadaFen.Resources;
 using QuadaFen.Services;

@@ -1,10 +1,8 @@
 using QuadaFen.Consts;
 using QuadaFen.Controls;
-using QuadaFen.CustomRenderers;
 using QuadaFen.Models;
 using QuadaFen.Services;
 using QuadaFen.Util;
-using QuadaFen.Utility;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
@@ -83,7 +81,7 @@ namespace QuadaFen.Views
             shouldCancelWaiter.SetResult(shouldCancel);
         }
 
-        private async void TermsOfUseWebView_LoadingPage(object sender, WebViewSaveCookie.WebViewLoadingEventArgs e)
+        private async void TermsOfUseWebView_LoadingPage(object sender, HybridWebView.WebViewLoadingEventArgs e)
         {
             // Re-checked on every load, so the back gesture is only allowed away from the
             // document's root page.
