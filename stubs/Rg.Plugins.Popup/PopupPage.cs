@@ -53,6 +53,12 @@ namespace Rg.Plugins.Popup.Pages
         {
             return CloseWhenBackgroundIsClicked;
         }
+
+        // The back button closes a popup unless the popup handles it (returns true).
+        protected override bool OnBackButtonPressed()
+        {
+            return false;
+        }
     }
 }
 

@@ -181,8 +181,8 @@ namespace QuadaFen.Services
         }
 
         /// <summary>
-        /// Adopts a freshly returned profile and clears the stored keys. It does not save, so until
-        /// SaveProfile runs, a restart restores nothing and LoadProfile returns false.
+        /// Adopts a freshly returned profile, clears the stored keys and saves the new profile, so a
+        /// restart restores it.
         /// </summary>
         public void Login(CallBackinfo callBackinfo)
         {
@@ -260,6 +260,7 @@ namespace QuadaFen.Services
                     Logger.o.Info("Push: GetRegistrationID " + MeldaVo.JPush.Service.GetRegistrationID());
                 }
             }
+            SaveProfile();
         }
 
         /// <summary>
