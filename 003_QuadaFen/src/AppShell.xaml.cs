@@ -15,11 +15,6 @@ namespace QuadaFen
             Logger.o.Info("AppShell");
             InitializeComponent();
 
-            // Registered here although the same names are already routes in the first TabBar.
-            Routing.RegisterRoute("FirstTimePage", typeof(FirstTimePage));
-            Routing.RegisterRoute("DomesticMainDealerFirstLoginPage", typeof(DomesticMainDealerFirstLoginPage));
-            Routing.RegisterRoute("DomesticMinorDealerFirstLoginPage", typeof(DomesticMinorDealerFirstLoginPage));
-
             Routing.RegisterRoute(nameof(NotificationDetailPage), typeof(NotificationDetailPage));
             Routing.RegisterRoute(nameof(NotificationsListPage), typeof(NotificationsListPage));
             Routing.RegisterRoute(nameof(NotificationsPage), typeof(NotificationsPage));

@@ -43,7 +43,7 @@ namespace QuadaFen.Host
         public bool DarkSystemTheme { get; set; }
 
         /// <summary>The installed app's version, as the head reports it.</summary>
-        public string Version { get; set; } = "1.0.0.0";
+        public string Version { get; set; } = "3.0.0.0";
 
         /// <summary>Where the phone prints what it shows; null prints nothing (Log still records it).</summary>
         public TextWriter Output { get; set; } = Console.Out;
@@ -130,7 +130,10 @@ namespace QuadaFen.Host
                 CrossMedia.CameraFolder = Path.GetFullPath(options.CameraFolder);
             }
             CrossPermissions.Status = options.Permission;
+            // A phone started again is a new process: the pages of an earlier app in this one hear no more network changes.
+            typeof(Connectivity).GetField(nameof(Connectivity.ConnectivityChanged), BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Connectivity.NetworkAccess = options.Offline ? NetworkAccess.None : NetworkAccess.Internet;
+            HttpClient.DefaultProxy = NoNetwork.Instance;
             HttpWatcher.Start();
 
             var host = new PhoneHost(options);
@@ -179,6 +182,12 @@ namespace QuadaFen.Host
             PopupNavigation.Instance.Pushed += OnPopupPushed;
             PopupNavigation.Instance.Popped += OnPopupPopped;
 
+            // A phone started again is a new process: the app's singletons (AuthService.I, ThemeService.I...) are made anew.
+            foreach (var field in typeof(App).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition)
+                .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.NonPublic)).Where(f => f.FieldType == f.DeclaringType && !f.IsInitOnly))
+            {
+                field.SetValue(null, null);
+            }
             App = new App();
             HeadlessForms.Attach(App);
             App.DescendantAdded += (_, e) =>
@@ -461,7 +470,7 @@ namespace QuadaFen.Host
             SearchBar sb => sb.Text,
             RadioButton r => r.Content?.ToString(),
             Image i => Source(i.Source),
-            ToolbarItem t => t.Text,
+            ToolbarItem t => string.IsNullOrEmpty(t.Text) ? Source(t.IconImageSource) : t.Text,
             Page p => p.Title,
             BaseShellItem s => s.Title,
             _ => null,
@@ -489,11 +498,15 @@ namespace QuadaFen.Host
                     yield return span.Text;
                 }
             }
+            // A placeholder shows only while its field is empty.
             yield return e switch
             {
-                Entry en => en.Placeholder,
-                Editor ed => ed.Placeholder,
-                SearchBar sb => sb.Placeholder,
+                Entry en when string.IsNullOrEmpty(en.Text) => en.Placeholder,
+                Editor ed when string.IsNullOrEmpty(ed.Text) => ed.Placeholder,
+                SearchBar sb when string.IsNullOrEmpty(sb.Text) => sb.Placeholder,
+                Picker p when p.SelectedIndex < 0 => p.Title,
+                // A switch without a name is known as the screen shows it.
+                Switch => "switch",
                 _ => null,
             };
         }
@@ -647,11 +660,16 @@ namespace QuadaFen.Host
             {
                 foreach (var item in page.ToolbarItems)
                 {
-                    lines.Add($"  toolbar{(names.TryGetValue(item, out var n) ? " " + n : "")} \"{item.Text}\"");
+                    lines.Add($"  toolbar{(names.TryGetValue(item, out var n) ? " " + n : "")} \"{Text(item)}\"");
                 }
                 if (page is TabbedPage tabs)
                 {
                     lines.Add("  tabs: " + string.Join(" ", tabs.Children.Select(c => c == tabs.CurrentPage ? $"*{c.Title}*" : $"[{c.Title}]")));
+                }
+                // The view the app's tabbed pages show above their tabs (e.g. a search bar).
+                if (page is Controls.STabbedPage { Header: not null } tabbed)
+                {
+                    lines.AddRange(Walk(tabbed.Header).SelectMany(e => Describe(e, names)).Select(l => "  " + l));
                 }
             }
             if (chain.FirstOrDefault() is Shell shell && shell.CurrentItem != null && Shell.GetTabBarIsVisible(leaf) && shell.CurrentItem.Items.Count > 1)
@@ -713,7 +731,8 @@ namespace QuadaFen.Host
             var popups = PopupNavigation.Instance.PopupStack;
             var names = Names(chain.Cast<Element>().Concat(popups));
             // A popup covers the page: only the top popup can be touched.
-            var roots = popups.Count > 0 ? new Element[] { popups.Last() } : chain.Where(p => !(p is Shell)).TakeLast(1).ToArray<Element>();
+            var roots = popups.Count > 0 ? new Element[] { popups.Last() } : chain.OfType<Controls.STabbedPage>().Where(t => t.Header != null).Select(t => (Element)t.Header)
+                .Concat(chain.Where(p => !(p is Shell)).TakeLast(1)).ToArray();
             if (popups.Count == 0)
             {
                 foreach (var page in chain)
@@ -729,7 +748,8 @@ namespace QuadaFen.Host
                     }
                 }
             }
-            foreach (var element in roots.SelectMany(Walk))
+            // The page itself is not touched by its title (its tabs are, above).
+            foreach (var element in roots.SelectMany(Walk).Where(e => !(e is Page)))
             {
                 var name = names.GetValueOrDefault(element);
                 targets.Add(new Target { Element = element, Name = name, Texts = Texts(element) });
@@ -785,6 +805,16 @@ namespace QuadaFen.Host
                     }
                 }
             }
+            // "Text#1": the second of several elements showing the same text (e.g. two fields with one placeholder).
+            var hash = target.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(target.Substring(hash + 1), out var nth))
+            {
+                var same = targets.Where(t => t.Texts.Any(s => string.Equals(s?.Trim(), target.Substring(0, hash), StringComparison.OrdinalIgnoreCase))).ToList();
+                if (nth < same.Count)
+                {
+                    return same[nth];
+                }
+            }
             throw new InvalidOperationException($"nothing called \"{target}\" on the screen");
         }
 
@@ -793,8 +823,8 @@ namespace QuadaFen.Host
         /// button of an open alert, or "outside" an open popup.</summary>
         public string Tap(string target) => Act(() => TapOnUi(target));
 
-        /// <summary>Types text into an entry, editor, search bar, date or time picker, or an input of a web page;
-        /// with a prompt open, into the prompt.</summary>
+        /// <summary>Types text into an entry, editor, search bar, date or time picker, or an input of a web page, found
+        /// by x:Name or text ("Text#1" for the second of several with that text); with a prompt open, into the prompt.</summary>
         public string Type(string target, string text) => Act(() => TypeOnUi(target, text));
 
         /// <summary>Picks an item of a picker (by its text or index) or of a web page's select.</summary>
@@ -884,7 +914,8 @@ namespace QuadaFen.Host
                 popup.SendBackgroundClick();
                 return "tapped outside the popup";
             }
-            var found = Find(target, t => !(t.Element is InputView || t.Element is Picker || t.Element is DatePicker || t.Element is TimePicker), false);
+            // A disabled input lets the touch through to the gesture around it.
+            var found = Find(target, t => !(t.Element is InputView { IsEnabled: true } || t.Element is Picker || t.Element is DatePicker || t.Element is TimePicker), false);
             if (found.Web != null)
             {
                 found.Web.Click(found.WebElement);
@@ -908,6 +939,8 @@ namespace QuadaFen.Host
             }
             switch (found.Element)
             {
+                case InputView:
+                    break;
                 case VisualElement { IsEnabled: false }:
                     return $"{target} is disabled: nothing happens";
                 case Button b:
@@ -1094,6 +1127,20 @@ namespace QuadaFen.Host
             asleep = true;
             App.SendSleep();
             return "back: the phone leaves the app, which sleeps";
+        }
+
+        /// <summary>The phone's radio: while the network is off, every request (the app's and the web views') goes to a
+        /// proxy that is not there and fails to connect, as on a phone without network.</summary>
+        sealed class NoNetwork : IWebProxy
+        {
+            public static readonly NoNetwork Instance = new();
+            static readonly Uri Nowhere = new("http://localhost:9");
+
+            public ICredentials Credentials { get; set; }
+
+            public Uri GetProxy(Uri destination) => Nowhere;
+
+            public bool IsBypassed(Uri host) => Connectivity.NetworkAccess != NetworkAccess.None;
         }
 
         /// <summary>Counts the HttpClient requests under way in this process (the app's and the web views').</summary>

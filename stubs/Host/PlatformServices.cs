@@ -20,7 +20,7 @@ namespace QuadaFen.Host
 {
     public sealed class VersionService : IVersionService
     {
-        public string Version { get; set; } = "1.0.0.0";
+        public string Version { get; set; } = "3.0.0.0";
 
         public string GetVersion() => Version;
     }

@@ -220,6 +220,7 @@ namespace QuadaFen.Host
             {
                 ChangeHash(history[position]);
                 history[position] = Document.Location.Href;
+                FinishedInPage(history[position]);
                 return;
             }
             Report(NavigateAsync(history[position], System.Net.Http.HttpMethod.Get, null, null,
@@ -251,6 +252,18 @@ namespace QuadaFen.Host
             history.Add(href);
             position = history.Count - 1;
             UpdateCanGo();
+            FinishedInPage(href);
+        }
+
+        /// <summary>Android's WebView ends a move within the page with onPageFinished too (no onPageStarted), so the
+        /// Forms renderer names the new URL in Source and raises Navigated.</summary>
+        void FinishedInPage(string url)
+        {
+            ignoreSourceChange = true;
+            ((IElementController)view).SetValueFromRenderer(WebView.SourceProperty, new UrlWebViewSource { Url = url });
+            ignoreSourceChange = false;
+            host.Print($"web: {url} \"{Document.Title}\"");
+            view.SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, new UrlWebViewSource { Url = url }, url, WebNavigationResult.Success));
         }
 
         void UpdateCanGo()

@@ -23,6 +23,22 @@ namespace QuadaFen.Stubs
 
         static readonly string[] BindListFields = { "id", "serialNumber", "model", "approvalStatus", "applicant", "requestDate" };
 
+        /// <summary>Bind requests are filed and decided by code ("30" awaiting, "10" approved, "20" rejected), but shown
+        /// by name in the user's language: the app reads the code back from the name (Utility.GetBindRequestStatusIdByName).</summary>
+        static readonly Dictionary<string, (string Cn, string En)> ApprovalNames = new()
+        {
+            ["30"] = ("待审批", "Awaiting Approval"), ["10"] = ("审批通过", "Approved"), ["20"] = ("审批未通过", "Rejected")
+        };
+
+        static JsonObject WithApprovalName(JsonObject me, JsonObject r)
+        {
+            if (ApprovalNames.TryGetValue(J.S(r["approvalStatus"]) ?? "", out var name))
+            {
+                r["approvalStatus"] = Store.IsEnglish(me) ? name.En : name.Cn;
+            }
+            return r;
+        }
+
         IEnumerable<JsonObject> MyEquipment(JsonObject me) =>
             Store.All("equipment").Where(e => Store.SeesAll(me) || J.S(e["dealerCode"]) == J.S(me["dealer"]));
 
@@ -45,7 +61,7 @@ namespace QuadaFen.Stubs
                     double? min = J.D(b["totalHoursStart"]), max = J.D(b["totalHoursEnd"]);
                     var found = MyEquipment(me)
                         .Where(e => J.Contains(e["serialNumber"], F("searchText")) || J.Contains(e["nameNote"], F("searchText")))
-                        .Where(e => !IsSet(F("machineModel")) || J.S(e["equipmentModel"]) == F("machineModel"))
+                        .Where(e => !IsSet(F("machineModel")) || F("machineModel").Split(',').Contains(J.S(e["equipmentModel"])))
                         .Where(e => types.Length == 0 || types.Contains(J.S(e["machineType"])))
                         .Where(e => owners.Length == 0 || owners.Contains(J.S(e["customerBelonged"])) || owners.Contains(J.S(e["dealerCode"])))
                         .Where(e => !IsSet(F("status")) || J.S(e["status"]) == F("status"))
@@ -122,7 +138,7 @@ namespace QuadaFen.Stubs
                     return Ok(new JsonObject
                     {
                         ["amount"] = found.Count,
-                        ["data"] = new JsonArray(J.Page(found, Q(c, "offset"), Q(c, "limit")).Select(r => (JsonNode)J.Pick(r, BindListFields)).ToArray())
+                        ["data"] = new JsonArray(J.Page(found, Q(c, "offset"), Q(c, "limit")).Select(r => (JsonNode)WithApprovalName(me, J.Pick(r, BindListFields))).ToArray())
                     });
                 }
             });
@@ -132,7 +148,7 @@ namespace QuadaFen.Stubs
                 lock (Store.Lock)
                 {
                     var r = BindRequest(Me(c), id);
-                    return r == null ? NotFound() : Ok(r);
+                    return r == null ? NotFound() : Ok(WithApprovalName(Me(c), (JsonObject)r.DeepClone()));
                 }
             });
 

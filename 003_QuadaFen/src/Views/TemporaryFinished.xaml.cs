@@ -23,9 +23,9 @@ namespace QuadaFen.Views
 
         public TemporaryFinishedPage(string pageType, string workOrderNo, string workOrderSegmentNo = null)
         {
-            InitializeComponent();
             BindingContext = _viewModel = (WorkOrderDetailViewModel)ViewModelFactory.Factory.GetViewModel(
                 typeof(WorkOrderDetailViewModel), pageType, workOrderNo, workOrderSegmentNo);
+            InitializeComponent();
         }
 
         protected override void OnAppearing()

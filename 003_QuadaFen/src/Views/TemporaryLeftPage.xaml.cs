@@ -10,9 +10,9 @@ namespace QuadaFen.Views
         WorkOrderDetailViewModel _viewModel;
         public TemporaryLeftPage(string pageType, string workOrderNo, string workOrderSegmentNo = null)
         {
-            InitializeComponent();
             // The cast yields null for another view-model type, and OnAppearing would then throw.
             BindingContext = _viewModel = ViewModelFactory.Factory.GetViewModel<WorkOrderDetailViewModel>(pageType, workOrderNo, workOrderSegmentNo) as WorkOrderDetailViewModel;
+            InitializeComponent();
         }
 
         protected override void OnAppearing()

@@ -62,7 +62,8 @@ function jsGetQueryParam() {
             result[k] = params[k];
         }
     }
-    return JSON.stringify(result);
+    // The object itself: the app gets it as JSON from evaluateJavascript (a JSON string would come back escaped).
+    return result;
 }
 
 function go(hash) {
@@ -194,11 +195,11 @@ function manualList(p) {
         }
         if (m.type === 'video') {
             var url = location.protocol + '//' + location.host + '/media/' + m.media;
-            rows.push('<li><a data-call="' + esc(url) + '">' + esc(m.title) + ' (' + T('视频', 'video') + ')</a></li>');
+            rows.push('<li><a href="#" data-call="' + esc(url) + '">' + esc(m.title) + ' (' + T('视频', 'video') + ')</a></li>');
         } else {
             for (var j = 0; j < m.languages.length; j++) {
                 var args = 'contentID=' + m.contentID + '&language=' + m.languages[j];
-                rows.push('<li><a data-call="' + esc(args) + '">' + esc(m.title) + ' [' + esc(m.languages[j]) + ']</a></li>');
+                rows.push('<li><a href="#" data-call="' + esc(args) + '">' + esc(m.title) + ' [' + esc(m.languages[j]) + ']</a></li>');
             }
         }
     }
