@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using QuadaFen.Views;
 using Xamarin.Essentials;
-using Xamarin.Forms;
 using Xunit;
 
 namespace QuadaFen.Tests

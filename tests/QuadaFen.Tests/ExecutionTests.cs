@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Text.Json.Nodes;
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
 using QuadaFen.Stubs;
@@ -114,6 +113,8 @@ namespace QuadaFen.Tests
             TakePhotos(s, "WholeMachine");
             s.Phone.Network(false);
             s.Expect(() => s.Tap("ArrivingButton"), Ui.R("UploadFaultPictureFaild"));
+            Assert.True(s.Phone.WaitFor(p => p.Show().Contains(Ui.R("EnableOffline"))), s.Phone.Show());
+            s.Tap(Ui.R("CheckSetting"));
             s.Tap("AcceptButton");
             s.Phone.Network(true);
             s.Expect(() => s.Tap("ArrivingButton"), Ui.R("ArriveOK"));

@@ -36,10 +36,10 @@ namespace QuadaFen.Tests
             using var s = new AppSession();
             s.Server.Store.Db["settings"]["feedbackEnabled"] = false;
             OpenSettings(s);
+            Assert.True(s.Phone.WaitFor(p => p.Show().Contains("label \"138****8000\"")), s.Phone.Show());
             var screen = s.Phone.Show();
             Assert.Contains("label \"Demo User\"", screen);
             Assert.Contains("label \"East Dealer Co., Ltd.\"", screen);
-            Assert.Contains("label \"138****8000\"", screen);
             Assert.Contains("label \"d000_demouser@mail.example\"", screen);
             Assert.Contains("label \"Follow system setting\"", screen);
             Assert.DoesNotContain("FeedbackGrid", screen);

@@ -60,7 +60,7 @@ namespace QuadaFen.Tests
         /// <summary>Opens the home page's "View all" (all work orders for a dispatcher) and a row of the current tab.</summary>
         public static void OpenFromAllOrders(this AppSession s, string workOrderNo)
         {
-            s.Tap("View all");
+            s.Tap(Ui.R("QueryAll"));
             Assert.True(s.On<WorkOrderListPage>(workOrderNo), s.Phone.Show());
             s.Tap(workOrderNo);
         }
@@ -89,7 +89,7 @@ namespace QuadaFen.Tests
                     s.Server.Store.Arr("workOrders").Add(copy);
                 }
             }
-            s.Tap("View all");
+            s.Tap(Ui.R("QueryAll"));
             Assert.True(s.Phone.WaitFor(p => p.Show().Contains("*Dispatching\n (13)*") && p.Show().Contains("list WorkOrderListView 10 rows")), s.Phone.Show());
             s.Phone.Scroll("WorkOrderListView");
             Assert.True(s.Phone.WaitFor(p => p.Show().Contains("list WorkOrderListView 13 rows")), s.Phone.Show());
@@ -106,7 +106,7 @@ namespace QuadaFen.Tests
         public void SearchByOrderOrSerialNumberFiltersEveryTab()
         {
             using var s = Ui.Home("D000_demouser");
-            s.Tap("View all");
+            s.Tap(Ui.R("QueryAll"));
             Assert.True(Rows(s, "WO20250602001", "WO20250602002"), s.Phone.Show());
             s.Phone.Type("searchBar", "ABC12345");
             Assert.True(Rows(s, "WO20250602001"), s.Phone.Show());
@@ -122,7 +122,7 @@ namespace QuadaFen.Tests
         public void FilterBySourceAndSiteReloadsTheTabsAndMarksTheIcon()
         {
             using var s = Ui.Home("D000_demouser");
-            s.Tap("View all");
+            s.Tap(Ui.R("QueryAll"));
             Assert.True(Rows(s, "WO20250602001", "WO20250602002"), s.Phone.Show());
             s.Tap("toolbar_filter0");
             s.Tap("FromAgency");
@@ -347,7 +347,7 @@ namespace QuadaFen.Tests
         public void ResubmitSavesATakenOrder()
         {
             using var s = Ui.Home("D000_demouser");
-            s.Tap("View all");
+            s.Tap(Ui.R("QueryAll"));
             s.Tap(Ui.R("ReceiveOrder"));
             Assert.True(s.On<WorkOrderListPage>("WO20250603003"), s.Phone.Show());
             s.Tap("WO20250603003");

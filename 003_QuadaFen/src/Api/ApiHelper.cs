@@ -528,7 +528,8 @@ namespace QuadaFen.Api
 
         /// <summary>
         /// Stores whether calls get answers; on a change the network notices and lists are told
-        /// (they listen with a string sender and with the Application as sender).
+        /// (they listen with a string sender and with the Application as sender), and when calls
+        /// stop getting answers the user is offered offline mode.
         /// </summary>
         private static void SetOffline(bool offline)
         {
@@ -541,6 +542,10 @@ namespace QuadaFen.Api
             {
                 MessagingCenter.Send(Sender, MessagingCenterName.NetworkStateChanged);
                 MessagingCenter.Send(Application.Current, MessagingCenterName.NetworkStateChanged);
+                if (offline)
+                {
+                    _ = Utility.TrySetOfflineMode();
+                }
             });
         }
 
