@@ -35,7 +35,7 @@ namespace QuadaFen.Host
         /// <summary>Where the camera's pictures come from (JPEG files, in name order).</summary>
         public string CameraFolder { get; set; }
 
-        /// <summary>The user's answer when the app asks for a permission.</summary>
+        /// <summary>The user's answer when the app asks for a permission, and the system setting "allow notifications".</summary>
         public PermissionStatus Permission { get; set; } = PermissionStatus.Granted;
 
         public bool Offline { get; set; }
@@ -178,7 +178,7 @@ namespace QuadaFen.Host
             DependencyService.RegisterSingleton<IHybridCookieSaver>(new HybridCookieSaver(Cookies));
             DependencyService.RegisterSingleton<IVersionUpdate>(Updates = new VersionUpdate(Print));
             DependencyService.RegisterSingleton<IQrScanningService>(new QrScanningService());
-            DependencyService.RegisterSingleton<IJiguangServicePlatformPrototype>(Push = new PushPlatform(Print));
+            DependencyService.RegisterSingleton<IJiguangServicePlatformPrototype>(Push = new PushPlatform(Print) { NotificationsAllowed = options.Permission == PermissionStatus.Granted });
             PopupNavigation.Instance.Pushed += OnPopupPushed;
             PopupNavigation.Instance.Popped += OnPopupPopped;
 
@@ -457,7 +457,45 @@ namespace QuadaFen.Host
                     }
                 }
             }
+            // A control without an x:Name is known by its kind and number on its page (entry2: the page's second entry).
+            foreach (var root in roots)
+            {
+                var counts = new Dictionary<string, int>();
+                foreach (var element in Walk(root))
+                {
+                    if (Kind(element) is string kind)
+                    {
+                        counts[kind] = counts.GetValueOrDefault(kind) + 1;
+                        names.TryAdd(element, kind + counts[kind]);
+                    }
+                }
+            }
             return names;
+        }
+
+        static string Kind(Element e) => e switch
+        {
+            Entry => "entry",
+            Editor => "editor",
+            SearchBar => "search",
+            Picker => "picker",
+            DatePicker => "date",
+            TimePicker => "time",
+            RefreshView => "refresh",
+            _ => null,
+        };
+
+        /// <summary>On a phone a disabled layout's children take no input either.</summary>
+        static bool IsEnabled(Element e)
+        {
+            for (; e != null && !(e is Page); e = e.Parent)
+            {
+                if (e is VisualElement { IsEnabled: false })
+                {
+                    return false;
+                }
+            }
+            return true;
         }
 
         static string Text(Element e) => e switch
@@ -565,7 +603,7 @@ namespace QuadaFen.Host
         IEnumerable<string> Describe(Element e, Dictionary<object, string> names)
         {
             var name = names.TryGetValue(e, out var n) ? " " + n : "";
-            var off = e is VisualElement { IsEnabled: false } ? " (disabled)" : "";
+            var off = IsEnabled(e) ? "" : " (disabled)";
             var tap = HasTap(e) ? " (tap)" : "";
             switch (e)
             {
@@ -603,10 +641,10 @@ namespace QuadaFen.Host
                     yield return $"radio{name} ({(r.IsChecked ? "x" : " ")}) \"{Text(r)}\"{off}";
                     break;
                 case Label l when !string.IsNullOrEmpty(Text(l)):
-                    yield return $"label{name} \"{Text(l)}\"{tap}";
+                    yield return $"label{name} \"{Text(l)}\"{tap}{off}";
                     break;
                 case Image i when tap != "" || name != "":
-                    yield return $"image{name} ({Text(i)}){tap}";
+                    yield return $"image{name} ({Text(i)}){tap}{off}";
                     break;
                 case ActivityIndicator { IsRunning: true }:
                     yield return "busy...";
@@ -637,8 +675,11 @@ namespace QuadaFen.Host
                         yield return line;
                     }
                     break;
+                case RefreshView:
+                    yield return $"refresh{name}{off}";
+                    break;
                 case View v when tap != "":
-                    yield return $"{v.GetType().Name.ToLowerInvariant()}{name}{tap}";
+                    yield return $"{v.GetType().Name.ToLowerInvariant()}{name}{tap}{off}";
                     break;
             }
         }
@@ -923,6 +964,10 @@ namespace QuadaFen.Host
             }
             if (found.List != null)
             {
+                if (!IsEnabled(found.List))
+                {
+                    return $"{target} is disabled: nothing happens";
+                }
                 // A touch on a row lands on the row's own tap gesture first (the outermost one), else selects the row.
                 var rowView = found.Cell is ViewCell { View: not null } viewCell
                     ? Walk(viewCell.View).Where(HasTap).OrderByDescending(e => e.Descendants().Count()).FirstOrDefault() as View
@@ -941,7 +986,7 @@ namespace QuadaFen.Host
             {
                 case InputView:
                     break;
-                case VisualElement { IsEnabled: false }:
+                case VisualElement v when !IsEnabled(v):
                     return $"{target} is disabled: nothing happens";
                 case Button b:
                     b.SendClicked();
@@ -983,7 +1028,7 @@ namespace QuadaFen.Host
             {
                 if (element is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer gesture)
                 {
-                    if (!view.IsEnabled)
+                    if (!IsEnabled(view))
                     {
                         return $"{target} is disabled: nothing happens";
                     }
@@ -1044,7 +1089,7 @@ namespace QuadaFen.Host
                 return $"typed \"{text}\" into {target} on the web page";
             }
             var view = (VisualElement)found.Element;
-            if (!view.IsEnabled)
+            if (!IsEnabled(view))
             {
                 return $"{target} is disabled: nothing happens";
             }

@@ -1,6 +1,7 @@
 // Stands in for a person with the phone: starts the app on the host (PhoneHost) and turns typed lines into touches.
 //   dotnet run --project stubs/Host -- [--host http://127.0.0.1:5080] [--data <folder>] [--camera <folder>]
 //          [--permission Granted|Denied] [--offline] [--dark] [--version 3.0.0.0]
+//   --permission answers the app's permission prompts and is the phone's "allow notifications" setting.
 using System;
 using System.Collections.Generic;
 using Plugin.Permissions.Abstractions;
@@ -20,7 +21,9 @@ namespace QuadaFen.Host
   push <OpenPage> <WorkOrderID> [title]   open a push notification (OpenPage: WOBeforeDispatchDetail, WOBeforeExecutionDetail)
   network on|off                the phone's network
   show                          print the screen
-  quit";
+  quit
+a control without a name is known by its kind and number on the page, as show prints it (entry2, picker1, refresh1)
+--permission Granted|Denied answers the app's permission prompts and sets the phone's ""allow notifications""";
 
         public static int Main(string[] args)
         {

@@ -116,6 +116,8 @@ namespace QuadaFen.Tests
                 s.Phone.Tap(digit.ToString());
             }
             Assert.True(Shows(s, Ui.R("VersionUpdateAndroid"), Ui.R("ToBeCompleted") + " - ", "DispatchingCountLabel \"0\""), s.Phone.Show());
+            Assert.EndsWith("is disabled: nothing happens", s.Phone.Tap(Ui.R("Dispatching")));
+            Assert.IsType<IndexPage>(s.Phone.CurrentPage);
             s.Tap(Ui.R("VersionUpdateAndroid"));
             Assert.Contains(s.Phone.DeviceRequests, r => r.StartsWith("launcher: http://127.0.0.1:") && r.EndsWith("/downloads/app.apk"));
         }
