@@ -48,18 +48,6 @@ namespace QuadaFen.Tests
             Assert.True(s.Phone.WaitFor(p => p.TopPopup is PINInputPage), s.Phone.Show());
         }
 
-        static void TypeInto(AppSession s, int entry, string text)
-        {
-            s.Phone.Invoke(() => s.Phone.CurrentPage.Descendants().OfType<Entry>().Where(e => e.IsVisible).ElementAt(entry).Text = text);
-            s.Phone.Settle();
-        }
-
-        static void PickIn(AppSession s, int picker, int item)
-        {
-            s.Phone.Invoke(() => s.Phone.CurrentPage.Descendants().OfType<Picker>().Where(e => e.IsVisible).ElementAt(picker).SelectedIndex = item);
-            s.Phone.Settle();
-        }
-
         static JsonObject User(AppSession s, string login)
         {
             lock (s.Server.Store.Lock)
@@ -210,26 +198,35 @@ namespace QuadaFen.Tests
             using var s = new AppSession();
             s.SignIn("d1_newuser");
             Assert.True(s.Phone.WaitFor(p => p.CurrentPage is DomesticMainDealerFirstLoginPage && p.TopPopup == null), s.Phone.Show());
-            TypeInto(s, 2, "123456");
+            s.Phone.Tap("Didn't receive the code?");
+            Assert.True(s.Phone.WaitFor(p => p.CurrentPage is VerificationCodePage), s.Phone.Show());
+            s.Phone.Back();
+            s.Phone.Tap("Log out");
+            WaitForLoginForm(s);
+            SignInOnWeb(s, "d1_newuser");
+            Assert.True(s.Phone.WaitFor(p => p.TopPopup is PINInputPage), s.Phone.Show());
+            EnterPin(s, AppSession.Pin);
+            Assert.True(s.Phone.WaitFor(p => p.CurrentPage is DomesticMainDealerFirstLoginPage && p.TopPopup == null), s.Phone.Show());
+            s.Phone.Type("entry3", "123456");
             s.Phone.Tap("LoginOut");
             Assert.Equal("Please fill in all required fields.", AlertText(s));
             s.Phone.Tap("Return");
             s.Phone.Tap("JobTitleLabel");
             s.Phone.Tap("Repair Technician");
             s.Phone.Back();
-            PickIn(s, 0, 1);
-            s.Phone.Pick("ProvincePicker", "0");
-            s.Phone.Pick("CityPicker", "0");
-            s.Phone.Pick("CountyPicker", "0");
-            TypeInto(s, 1, "1391234");
+            s.Phone.Pick("picker1", "East Service 2");
+            s.Phone.Pick("ProvincePicker", "Shanghai");
+            s.Phone.Pick("CityPicker", "Shanghai");
+            s.Phone.Pick("CountyPicker", "Pudong");
+            s.Phone.Type("entry2", "1391234");
             s.Phone.Tap("LoginOut");
             Assert.Equal("Please enter a valid phone number.", AlertText(s));
             s.Phone.Tap("Return");
-            TypeInto(s, 1, "13912345678");
+            s.Phone.Type("entry2", "13912345678");
             s.Phone.Tap("VerificationCodeButton");
             Assert.Equal("The verification code has been sent.", AlertText(s));
             s.Phone.Tap("Return");
-            TypeInto(s, 2, SentCode(s, "d1_newuser", "13912345678"));
+            s.Phone.Type("entry3", SentCode(s, "d1_newuser", "13912345678"));
             s.Phone.Tap("LoginOut");
             Assert.Equal("Submitted", AlertText(s));
             s.Phone.Tap("Return");
@@ -246,21 +243,21 @@ namespace QuadaFen.Tests
             using var s = new AppSession();
             s.SignIn("d2_newuser");
             Assert.True(s.Phone.WaitFor(p => p.CurrentPage is DomesticMinorDealerFirstLoginPage && p.TopPopup == null), s.Phone.Show());
-            TypeInto(s, 2, "123456");
+            s.Phone.Type("entry3", "123456");
             s.Phone.Tap("Confirm");
             Assert.Equal("Please fill in all required fields.", AlertText(s));
             s.Phone.Tap("Return");
             s.Phone.Pick("ProvincePicker", "Jiangsu");
             s.Phone.Pick("CityPicker", "Suzhou");
             s.Phone.Pick("CountyPicker", "Huqiu");
-            TypeInto(s, 1, "13612345678");
+            s.Phone.Type("entry2", "13612345678");
             s.Phone.Tap("VerificationCodeButton");
             Assert.Equal("The verification code has been sent.", AlertText(s));
             s.Phone.Tap("Return");
-            TypeInto(s, 2, "000000");
+            s.Phone.Type("entry3", "000000");
             s.Phone.Tap("Confirm");
             Assert.IsType<DomesticMinorDealerFirstLoginPage>(s.Phone.CurrentPage);
-            TypeInto(s, 2, SentCode(s, "d2_newuser", "13612345678"));
+            s.Phone.Type("entry3", SentCode(s, "d2_newuser", "13612345678"));
             s.Phone.Tap("Confirm");
             Assert.Equal("Submitted", AlertText(s));
             s.Phone.Tap("Return");

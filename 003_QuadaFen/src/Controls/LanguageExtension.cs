@@ -19,8 +19,9 @@ namespace QuadaFen.ViewModels
         public static string PhoneNumber => AppResources.FirstLoginPhone;
         public static string VerificationCode => AppResources.FirstLoginCode;
         public static string GetCode => AppResources.GetVerificationCode;
-        public static string CodeSent => AppResources.SendCode;
+        public static string WhyNoCodeReceived => AppResources.WhyNoCodeReceived;
         public static string AlterConfirm => AppResources.FirstLoginConfirm;
+        public static string LogOut => AppResources.FirstLoginOut;
         public static string EmailHorPhoneRequired => AppResources.FirstLoginVerificationTips;
     }
 }
