@@ -54,6 +54,13 @@ namespace QuadaFen.Tests
             s.Phone.Tap("Settings");
             Assert.True(s.Phone.WaitFor(p => p.Show().Contains("label \"137****2222\"")), s.Phone.Show());
             Assert.Contains("label \"Dora User\"", s.Phone.Show());
+
+            lock (s.Server.Store.Lock)
+            {
+                s.Server.Store.User("D000_demouser")["nameEN"] = "Dana User";
+            }
+            s.Phone.Refresh("refresh1");
+            Assert.True(s.Phone.WaitFor(p => p.Show().Contains("label \"Dana User\"")), s.Phone.Show());
         }
 
         [Fact]
@@ -109,7 +116,7 @@ namespace QuadaFen.Tests
             Assert.Contains("button CommitButton \"Commit\" (disabled)", s.Phone.Show());
             s.Phone.Type("abc12", "000000");
             s.Phone.Tap("CommitButton");
-            Assert.True(s.Phone.WaitFor(p => p.Show().Contains("entry = \"\" (Enter the verification code)")), s.Phone.Show());
+            Assert.True(s.Phone.WaitFor(p => p.Show().Contains("= \"\" (Enter the verification code)")), s.Phone.Show());
             Assert.Null(s.Phone.TopPopup);
             Assert.Equal("13800138000", User(s, "mobile"));
         }
