@@ -10,7 +10,7 @@ namespace QuadaFen.Stubs
     {
         static readonly string[] EquipmentListFields =
         {
-            "isNewbound", "serialNumber", "equipmentModel", "nameNote", "equipmentType", "boundStatus", "customer",
+            "isNewbound", "serialNumber", "equipmentModel", "nameNote", "boundStatus", "customer",
             "totalHours", "location", "locationTime", "status", "dealerCode"
         };
 
@@ -39,6 +39,22 @@ namespace QuadaFen.Stubs
             return r;
         }
 
+        static readonly JsonObject Bound = new() { ["cn"] = "已绑定", ["en"] = "Bound" }, Unbound = new() { ["cn"] = "未绑定", ["en"] = "Unbound" },
+            Online = new() { ["cn"] = "在线", ["en"] = "Online" }, Others = new() { ["cn"] = "其他", ["en"] = "Others" };
+
+        /// <summary>The machine type's name in the user's language (the seed's machineTypes lookup), as the app's type image reads it.</summary>
+        string TypeName(JsonObject me, JsonObject e) =>
+            Text(me, Store.All("lookups").FirstOrDefault(l => J.S(l["list"]) == "machineTypes" && J.S(l["value"]) == J.S(e["machineType"]))) ?? J.S(e["machineType"]);
+
+        /// <summary>A row of the equipment list: the connection state and the type by name, as the app's converters read them.</summary>
+        JsonObject ListRow(JsonObject me, JsonObject e)
+        {
+            var row = J.Pick(e, EquipmentListFields);
+            row["equipmentType"] = TypeName(me, e);
+            row["status"] = Text(me, J.S(e["status"]) == "Y" ? Online : Others);
+            return row;
+        }
+
         IEnumerable<JsonObject> MyEquipment(JsonObject me) =>
             Store.All("equipment").Where(e => Store.SeesAll(me) || J.S(e["dealerCode"]) == J.S(me["dealer"]));
 
@@ -58,6 +74,7 @@ namespace QuadaFen.Stubs
                     string F(string key) => J.S(b[key]);
                     var owners = (F("dealerOrECCodeList") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries);
                     var types = (F("machineType") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries);
+                    var places = (F("LocationCountryorRegion") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries);
                     double? min = J.D(b["totalHoursStart"]), max = J.D(b["totalHoursEnd"]);
                     var found = MyEquipment(me)
                         .Where(e => J.Contains(e["serialNumber"], F("searchText")) || J.Contains(e["nameNote"], F("searchText")))
@@ -68,16 +85,16 @@ namespace QuadaFen.Stubs
                         .Where(e => !IsSet(F("boundStatus")) || (J.B(e["boundStatus"]) ? "Y" : "N") == F("boundStatus"))
                         .Where(e => min == null || (J.D(e["totalHours"]) ?? 0) >= min)
                         .Where(e => max == null || max == 0 || (J.D(e["totalHours"]) ?? 0) <= max)
-                        .Where(e => !IsSet(F("LocationCountryorRegion")) || new[] { "countryCode", "provinceId", "cityId", "countyId" }.Any(k => J.S(e[k]) == F("LocationCountryorRegion")))
+                        .Where(e => places.Length == 0 || new[] { "countryCode", "provinceId", "cityId", "countyId" }.Any(k => places.Contains(J.S(e[k]))))
+                        .Where(e => !IsSet(F("connect")) || J.S(e["status"]) == F("connect"))
                         .ToList();
                     var online = found.Count(e => J.S(e["status"]) == "Y");
-                    var shown = found.Where(e => !IsSet(F("connect")) || J.S(e["status"]) == F("connect")).ToList();
                     return Ok(new JsonObject
                     {
-                        ["amount"] = shown.Count,
+                        ["amount"] = found.Count,
                         ["onLine"] = online,
                         ["offLine"] = found.Count - online,
-                        ["data"] = new JsonArray(J.Page(shown, b["offset"], b["limit"]).Select(e => (JsonNode)J.Pick(e, EquipmentListFields)).ToArray()),
+                        ["data"] = new JsonArray(J.Page(found, b["offset"], b["limit"]).Select(e => (JsonNode)ListRow(me, e)).ToArray()),
                         ["partsBookAuthority"] = Store.Has(me, "MenuPartsEBook"),
                         ["serviceManualAuthority"] = Store.Has(me, "MenuServiceManual")
                     });
@@ -88,19 +105,21 @@ namespace QuadaFen.Stubs
             {
                 lock (Store.Lock)
                 {
-                    var e = OneEquipment(Me(c), serialNumber);
+                    var me = Me(c);
+                    var e = OneEquipment(me, serialNumber);
                     if (e == null)
                     {
                         return NotFound();
                     }
                     var machine = J.Pick(e, MachineFields);
                     machine["machineModel"] = J.S(e["equipmentModel"]);
-                    machine["boundStatus"] = J.B(e["boundStatus"]) ? "Y" : "N";
+                    machine["machineType"] = TypeName(me, e);
+                    machine["boundStatus"] = Text(me, J.B(e["boundStatus"]) ? Bound : Unbound);
                     return Ok(new JsonObject { ["data"] = machine, ["configDto"] = J.Clone(e["config"]) ?? new JsonArray() });
                 }
             });
 
-            // Never null for a known machine: one that never reported gets an empty, offline record.
+            // A machine that never reported has no record: its answer carries no eq_ID (the app shows "-").
             App.MapPost("/api/equipment/realtime", async (HttpContext c) =>
             {
                 var serialNumber = J.S((await Body(c))["serialNumber"]);
@@ -112,7 +131,10 @@ namespace QuadaFen.Stubs
                     {
                         return NotFound();
                     }
-                    var data = J.Clone(e["realtime"]) as JsonObject ?? new JsonObject();
+                    if (J.Clone(e["realtime"]) is not JsonObject data)
+                    {
+                        return Ok(new JsonObject());
+                    }
                     var online = J.S(e["status"]) == "Y";
                     data["eq_ID"] ??= Store.All("equipment").ToList().IndexOf(e) + 1;
                     data["eq_Status"] = online ? "Y" : "N";

@@ -53,6 +53,7 @@ namespace QuadaFen.Tests
             Assert.Equal(10, Serials(s).Count);
             Assert.Equal((14, 7, 7), s.Phone.Invoke(() => (vm.Count, vm.OnlineCount, vm.OfflineCount)));
             Assert.False(s.Phone.Invoke(() => vm.IsFullyLoaded));
+            Assert.Contains("ABC12345 | Bound | equipment_mg | Customer: | 华东建设集团 | Online |", s.Phone.Show());
 
             s.Phone.Scroll("EquipmentListView");
             Assert.Equal(14, Serials(s).Distinct().Count());
@@ -60,6 +61,7 @@ namespace QuadaFen.Tests
 
             s.Phone.Tap("Connected");
             Assert.Equal(new[] { "ABC12345", "GHI34567", "MNO56789", "PAG00002", "PAG00004", "PAG00006", "PAG00008" }, Serials(s));
+            Assert.Equal((7, 7, 0), s.Phone.Invoke(() => (vm.Count, vm.OnlineCount, vm.OfflineCount)));
             s.Phone.Tap("NotConnected");
             Assert.Equal(new[] { "DEF23456", "JKL45678", "STU78901", "PAG00001", "PAG00003", "PAG00005", "PAG00007" }, Serials(s));
 
@@ -74,6 +76,10 @@ namespace QuadaFen.Tests
         public void EquipmentFilterCombinesModelsBindingAndLocationAndClearResetsIt()
         {
             using var s = new AppSession();
+            lock (s.Server.Store.Lock)
+            {
+                Record(s, "equipment", "serialNumber", "STU78901")["provinceId"] = "440000";
+            }
             OpenManagement(s, "Equipment list");
             s.Phone.Tap("FilterIcon");
             Assert.IsType<EquipmentFilterPage>(s.Phone.TopPopup);
@@ -89,7 +95,7 @@ namespace QuadaFen.Tests
                 s.Phone.Tap(place);
             }
             s.Phone.Tap("Confirm");
-            Assert.Contains("search = \"WL-950,WL-966\"", s.Phone.Show());
+            Assert.Contains("search2 = \"WL-950,WL-966\"", s.Phone.Show());
             s.Phone.Tap("Commit");
             Assert.Null(s.Phone.TopPopup);
             Assert.Equal(new[] { "DEF23456" }, Serials(s));
@@ -100,6 +106,16 @@ namespace QuadaFen.Tests
             s.Phone.Tap("Commit");
             Assert.Equal(6, Serials(s).Count);
             Assert.Equal("toolbar_filter0", s.Phone.Invoke(() => ((FileImageSource)s.Phone.CurrentPage.ToolbarItems[0].IconImageSource).File));
+
+            Thread.Sleep(600);
+            s.Phone.Tap("FilterIcon");
+            foreach (var place in new[] { "Tap to select", "China", "Select all", "Confirm" })
+            {
+                Thread.Sleep(600);
+                s.Phone.Tap(place);
+            }
+            s.Phone.Tap("Commit");
+            Assert.Equal(new[] { "ABC12345", "DEF23456", "GHI34567", "JKL45678", "MNO56789" }, Serials(s));
         }
 
         [Fact]
@@ -111,6 +127,8 @@ namespace QuadaFen.Tests
             Assert.True(s.Phone.WaitFor(p => p.CurrentPage is RealTimeDataPage), s.Phone.Show());
             var realTime = s.Phone.Show();
             Assert.Contains("\"Connected\"", realTime);
+            Assert.Contains("\"Total hours\"\n  label \"1234.5\"", realTime);
+            Assert.Contains("\"Today's total working hours\"\n  label \"6.5\"", realTime);
             Assert.Contains("\"64%\"", realTime);
             Assert.Contains("\"上海市浦东新区\"", realTime);
 
@@ -120,11 +138,21 @@ namespace QuadaFen.Tests
             s.Phone.Tap("Basic information");
             Assert.IsType<BasicInfoPage>(s.Phone.CurrentPage);
             Assert.Contains("\"EC001\"", s.Phone.Show());
+            Assert.Contains("\"Equipment type\"\n  label \"Motor Grader\"\n  label \"Binding status\"\n  label \"Bound\"", s.Phone.Show());
             s.Phone.Tap("Configuration information");
             Assert.IsType<ConfigurationInfoPage>(s.Phone.CurrentPage);
             var configuration = s.Phone.Show();
             Assert.Contains("\"E-200\"", configuration);
             Assert.Contains("\"B-3\"", configuration);
+
+            // A machine that never reported has no real-time record.
+            s.Phone.Back();
+            Assert.True(s.Phone.WaitFor(p => p.CurrentPage is BasicInfoPage), s.Phone.Show());
+            s.Phone.Back();
+            Assert.True(s.Phone.WaitFor(p => p.CurrentPage is EquipmentListPage), s.Phone.Show());
+            s.Phone.Tap("JKL45678");
+            s.Phone.Tap("EquipmentListView#3");
+            Assert.True(s.Phone.WaitFor(p => p.CurrentPage is RealTimeDataPage && p.Show().Contains("\"Total hours\"\n  label \"-\"")), s.Phone.Show());
         }
 
         [Fact]
@@ -140,6 +168,7 @@ namespace QuadaFen.Tests
             s.Phone.Tap("Service manual");
             Assert.True(s.Phone.WaitFor(p => p.CurrentPage is ServiceManualQueryPage), s.Phone.Show());
             Assert.True(Logged(s, "web: ", "/main/ServiceManual?SelectMachine=MG-140-ABC&SelectSerialnumber=ABC12345"), s.Phone.Show());
+            Assert.True(s.Phone.WaitFor(p => p.Show().Contains("MG-140 Operation and Maintenance Manual [en]")), s.Phone.Show());
         }
 
         [Fact]

@@ -109,11 +109,11 @@ namespace QuadaFen.Services
                 EngineOilPressure = equipmentRealTimeData.eq_EngineOilPressure,
                 PLType = equipmentRealTimeData.eq_PLType,                
 
-                TotalHour = equipmentRealTimeData.eq_TodayTotalWorkingHour,
-                TotalFuel = equipmentRealTimeData.eq_TodayTotalFuelConsumption,
+                TotalHour = equipmentRealTimeData.eq_TotalHour,
+                TotalFuel = equipmentRealTimeData.eq_TotalFuel,
 
-                TodayTotalWorkingHour = equipmentRealTimeData.eq_TotalHour,
-                TodayTotalFuelConsumption = equipmentRealTimeData.eq_TotalFuel,
+                TodayTotalWorkingHour = equipmentRealTimeData.eq_TodayTotalWorkingHour,
+                TodayTotalFuelConsumption = equipmentRealTimeData.eq_TodayTotalFuelConsumption,
                 TodayFuelperHour = equipmentRealTimeData.eq_TodayFuelperHour,
                 Location = equipmentRealTimeData.eq_Location,
                 LocationTime = equipmentRealTimeData.eq_LocationTime,

@@ -187,10 +187,11 @@ function letterPdf(p) {
 }
 
 function manualList(p) {
-    var rows = [], text = (p.text || '').toLowerCase();
+    // The app names a machine by its model and the first three characters of its serial number (MG-140-ABC).
+    var rows = [], text = (p.text || '').toLowerCase(), prefix = '-' + (p.SelectSerialnumber || '').substring(0, 3);
     for (var i = 0; i < H5DATA.manuals.length; i++) {
         var m = H5DATA.manuals[i];
-        if ((p.SelectMachine && m.machineModel !== p.SelectMachine) || (text && m.title.toLowerCase().indexOf(text) < 0)) {
+        if ((p.SelectMachine && m.machineModel !== p.SelectMachine && m.machineModel + prefix !== p.SelectMachine) || (text && m.title.toLowerCase().indexOf(text) < 0)) {
             continue;
         }
         if (m.type === 'video') {
