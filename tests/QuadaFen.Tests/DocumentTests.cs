@@ -42,6 +42,9 @@ namespace QuadaFen.Tests
             s.Phone.Tap("SL-2025-002.pdf");
             Assert.Equal(1, Toolbar(s));
             s.Phone.Tap("DownloadPdfToolbar");
+            s.Phone.Tap("Cancel");
+            Assert.DoesNotContain(s.Phone.DeviceRequests, r => r.StartsWith("share:"));
+            s.Phone.Tap("DownloadPdfToolbar");
             s.Phone.Tap("External Storage");
             var file = SharedFile(s, "Download service letter");
             Assert.EndsWith("SL-2025-002.pdf", file);
@@ -199,7 +202,7 @@ namespace QuadaFen.Tests
             Assert.True(s.Phone.WaitFor(p => p.CurrentPage is SearchNotificationDetailPage), s.Phone.Show());
 
             s.Phone.Type("searchBar", "");
-            Toast(s, "Tips");
+            Toast(s, Ui.R("NoticeTips"));
             s.Phone.Tap("Notification type");
             s.Phone.Tap("System information");
             s.Phone.Tap("Confirm");

@@ -74,7 +74,8 @@ namespace QuadaFen.Tests
             Refused(s, "WorkOrderApplicationButton", "CQLNoAccessWorkOrder");
             Refused(s, "WarrantyCardButton", "CQLNoAccessWarrantyCard");
             s.Tap("EBookButton");
-            Assert.True(s.On<EBookPage>(), s.Phone.Show());
+            Assert.True(s.On<EBookPage>(Ui.R("MachineEBook")), s.Phone.Show());
+            Assert.Contains(Ui.R("PartsEBook"), s.Phone.Show());
         }
 
         [Fact]

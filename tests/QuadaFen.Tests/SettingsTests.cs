@@ -193,6 +193,8 @@ namespace QuadaFen.Tests
             OpenSettings(s);
             s.Phone.Tap("VersionGrid");
             Assert.Contains("label label_version \"3.0.0\"", s.Phone.Show());
+            s.Phone.Tap("Learn more");
+            Assert.Contains("launcher: " + Ui.R("LearnmoreUrl"), s.Phone.DeviceRequests);
             for (int i = 0; i < 5; i++)
             {
                 s.Phone.Tap("global_semlogo");

@@ -152,6 +152,7 @@ namespace QuadaFen.Tests
             s.Tap(Ui.R("Service"));
             s.Tap(Ui.R("MyWorkOrder"));
             Assert.True(Rows(s, "WO20250603003-1", "WO20250604004-1", "WO20250605005-1", "WO20250606008-1"), s.Phone.Show());
+            Assert.DoesNotContain("toolbar_plus", s.Phone.Show());
             s.Tap(Ui.R("Executing"));
             Assert.True(Rows(s, "WO20250604004-1", "WO20250605005-1", "WO20250606008-1"), s.Phone.Show());
             s.Tap("WO20250605005-1");

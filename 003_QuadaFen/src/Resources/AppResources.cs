@@ -577,9 +577,9 @@ namespace QuadaFen.Resources {
             }
         }
         
-        internal static string CaterpillarLtd {
+        internal static string BellatecLtd {
             get {
-                return ResourceManager.GetString("CaterpillarLtd", resourceCulture);
+                return ResourceManager.GetString("BellatecLtd", resourceCulture);
             }
         }
         

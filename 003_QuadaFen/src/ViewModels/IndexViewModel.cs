@@ -172,7 +172,7 @@ namespace QuadaFen.ViewModels
             Logger.o.Info(Utility.IsEN());
             // MILAREX accounts always show a fixed company name; other users get the dealer name
             // in the current language.
-            Dealer = "MILAREX".Equals(AuthService.I.UserProfile.UserType) ? AppResources.CaterpillarLtd :
+            Dealer = "MILAREX".Equals(AuthService.I.UserProfile.UserType) ? AppResources.BellatecLtd :
                 Utility.IsEN() ? profile.DealerName_EN :
                 profile.DealerName_CN;
         }

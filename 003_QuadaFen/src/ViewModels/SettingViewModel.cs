@@ -183,7 +183,7 @@ namespace QuadaFen.ViewModels
             UserLoginName = profile.UserLoginName;
             // MILAREX users always see the fixed company name; other users see the dealer name in
             // the current language.
-            Dealer = "MILAREX".Equals(AuthService.I.UserProfile.UserType) ? AppResources.CaterpillarLtd : (Utility.IsEN() ? profile.DealerName_EN : profile.DealerName_CN);
+            Dealer = "MILAREX".Equals(AuthService.I.UserProfile.UserType) ? AppResources.BellatecLtd : (Utility.IsEN() ? profile.DealerName_EN : profile.DealerName_CN);
             UserName = Utility.IsEN() ? profile.UserName_EN : profile.UserName_CN;
             Email = profile.Email;
             Mobile = profile.PhoneNumber;

@@ -381,7 +381,7 @@ namespace QuadaFen.Views
                                         _viewModel.Download.Type = 1;
                                         await _viewModel.OnInternalStorageCommand();
                                     }
-                                    else
+                                    else if (result == AppResources.ExternalStorage)
                                     {
                                         _viewModel.Download.Type = 0;
                                         await _viewModel.OnDownloadCommand();

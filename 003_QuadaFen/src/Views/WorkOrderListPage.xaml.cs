@@ -27,6 +27,7 @@ namespace QuadaFen.Views
             // made.
             _viewModel = new WorkOrderListViewModel(pageType, null);
             BindingContext = _viewModel;
+            ShowAddIconOnMyApplicationOnly();
         }
 
         public WorkOrderListPage(WorkOrderListViewModel viewModel)
@@ -38,6 +39,7 @@ namespace QuadaFen.Views
             // never recolour their tabs when the theme switches. The subscription is keyed to this
             // page and is never removed here.
             BindingContext = _viewModel = viewModel;
+            ShowAddIconOnMyApplicationOnly();
 
             MessagingCenter.Subscribe<ThemeService>(this, "ThemeChanged", sender =>
             {
@@ -203,6 +205,17 @@ namespace QuadaFen.Views
             if (e.ItemIndex + 2 > _viewModel.WorkOrderItems.Count)
             {
                 await _viewModel.OnLoadNextPageCommand();
+            }
+        }
+
+        /// <summary>
+        /// The add icon belongs to the My application list, the list of the Create role.
+        /// </summary>
+        private void ShowAddIconOnMyApplicationOnly()
+        {
+            if (_viewModel.PageType != "我的报修")
+            {
+                ToolbarItems.Remove(AddIcon);
             }
         }
 
