@@ -188,6 +188,8 @@ namespace QuadaFen.Host
             {
                 field.SetValue(null, null);
             }
+            // Nor does a page of the earlier app still ask before a back navigation.
+            AppShell.PageClosing = null;
             App = new App();
             HeadlessForms.Attach(App);
             App.DescendantAdded += (_, e) =>
