@@ -1,7 +1,6 @@
 // Stands in for a person with the phone: starts the app on the host (PhoneHost) and turns typed lines into touches.
 //   dotnet run --project stubs/Host -- [--host http://127.0.0.1:5080] [--data <folder>] [--camera <folder>]
 //          [--permission Granted|Denied] [--offline] [--dark] [--version 3.0.0.0]
-//   --permission answers the app's permission prompts and is the phone's "allow notifications" setting.
 using System;
 using System.Collections.Generic;
 using Plugin.Permissions.Abstractions;

@@ -107,12 +107,9 @@ namespace QuadaFen.Tests
             Assert.Equal(6, Serials(s).Count);
             Assert.Equal("toolbar_filter0", s.Phone.Invoke(() => ((FileImageSource)s.Phone.CurrentPage.ToolbarItems[0].IconImageSource).File));
 
-            Thread.Sleep(600);
-            s.Phone.Tap("FilterIcon");
-            foreach (var place in new[] { "Tap to select", "China", "Select all", "Confirm" })
+            foreach (var place in new[] { "FilterIcon", "Tap to select", "China", "Select all", "Confirm" })
             {
-                Thread.Sleep(600);
-                s.Phone.Tap(place);
+                s.Tap(place);
             }
             s.Phone.Tap("Commit");
             Assert.Equal(new[] { "ABC12345", "DEF23456", "GHI34567", "JKL45678", "MNO56789" }, Serials(s));
