@@ -168,14 +168,21 @@ namespace QuadaFen
                         // page open, and PageClosing stays set so the next back press asks again.
                         if (ret is false)
                         {
-                            // Cleared before navigating again so the GoToAsync("..") below is not
-                            // intercepted by this same handler, which would otherwise cancel it
+                            // Cleared before navigating again so the navigation replayed below is
+                            // not intercepted by this same handler, which would otherwise cancel it
                             // and ask again in a loop.
                             PageClosing = null;
 
                             try
                             {
-                                await GoToAsync("..");
+                                if (args.Source == ShellNavigationSource.PopToRoot)
+                                {
+                                    await Navigation.PopToRootAsync();
+                                }
+                                else
+                                {
+                                    await GoToAsync("..");
+                                }
                             }
                             catch (Exception xe)
                             {
