@@ -78,13 +78,14 @@ namespace QuadaFen.Models
         }
 
         /// <summary>
-        /// The list needs at least one checked item, because First throws InvalidOperationException
-        /// on no match. If several are checked, the first in list order wins.
+        /// When no item is checked, or the list is null, CustomerId and CustomerName are cleared.
+        /// If several are checked, the first in list order wins.
         /// </summary>
         private void LoadCustomerItem()
         {
-            CustomerId = CustomerList.First(o => o.IsChecked).Id;
-            CustomerName = CustomerList.First(o => o.IsChecked).Text;
+            var item = CustomerList?.FirstOrDefault(o => o.IsChecked);
+            CustomerId = item?.Id;
+            CustomerName = item?.Text;
         }
     }
 }
