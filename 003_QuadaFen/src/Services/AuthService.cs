@@ -232,13 +232,16 @@ namespace QuadaFen.Services
             Preferences.Remove("HaveLoggedApp");
             Preferences.Remove("H5Login");
 
-            // When the new profile carries a redirect, the base URL goes back to Config.BaseUrl
-            // instead of the redirect; the redirect is applied once SaveProfile or LoadProfile
-            // runs.
+            // When the new profile carries a redirect, the base URL follows it; otherwise it goes
+            // back to Config.BaseUrl.
             if (!string.IsNullOrEmpty(_callBackinfo.RedirectURL))
             {
-                ApiHelper.CurrentBaseUrl = Config.BaseUrl;
+                ApiHelper.CurrentBaseUrl = _callBackinfo.RedirectURL + "/api";
                 Logger.o.Info("RediectUrl= " + ApiHelper.CurrentBaseUrl);
+            }
+            else
+            {
+                ApiHelper.CurrentBaseUrl = Config.BaseUrl;
             }
 
             // Length throws if UserLoginName is null, so callers must pass at least an empty
