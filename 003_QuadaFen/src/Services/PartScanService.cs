@@ -41,6 +41,7 @@ namespace QuadaFen.Services
         public static async Task<string> ScanCodeAsync()
         {
             string resultReadCode = null;
+            var scanCompletion = new TaskCompletionSource<string>();
 
             if (await CheckPerssion())
             {
@@ -53,12 +54,14 @@ namespace QuadaFen.Services
                 {
                     if (result != null)
                     {
-                        resultReadCode = result.Text;
+                        scanCompletion.TrySetResult(result.Text);
                     }                    
                     return;
                 });
+                customScanPage.Disappearing += (sender, e) => scanCompletion.TrySetResult(null);
                 await Shell.Current.Navigation.PushAsync(customScanPage);
 
+                resultReadCode = await scanCompletion.Task;
                 return resultReadCode;
             }
 

@@ -9,7 +9,7 @@ namespace QuadaFen.Views
 {
     /// <summary>
     /// Scans one code: the overlay shows while the platform's scanner reads a camera frame, then
-    /// the page closes itself and hands the result to OnScanResult. Nothing is handed on when no
+    /// the page hands the result to OnScanResult and closes itself. Nothing is handed on when no
     /// code was read (cancelled or unreadable).
     /// </summary>
     public class ZXingCustomScanPage : ContentPage
@@ -49,11 +49,11 @@ namespace QuadaFen.Views
             }
             Logger.o.Info("ZXingCustomScanPage scanned: " + text);
 
-            await Shell.Current.Navigation.PopAsync();
             if (text != null)
             {
                 OnScanResult?.Invoke(new Result(text, null, null, BarcodeFormat.QR_CODE));
             }
+            await Shell.Current.Navigation.PopAsync();
         }
     }
 }
