@@ -46,7 +46,7 @@ namespace QuadaFen.Services
 
         public async Task<ServiceMember> GetItemAsync(string id)
         {
-            return await Task.FromResult(serviceMemberItems.FirstOrDefault(s => s.CWSID == id));
+            return await Task.FromResult(serviceMemberItems?.FirstOrDefault(s => s.CWSID == id));
         }
 
         public async Task<IEnumerable<ServiceMember>> SearchItemsAsync(ServiceMember item)
