@@ -217,7 +217,8 @@ namespace QuadaFen.Util
             if (level == LogLevel.Off)
             {
                 // Turning logging off also deletes the existing log files.
-                factory.SuspendLogging();
+                if (factory.IsLoggingEnabled())
+                    factory.SuspendLogging();
                 ClearLogFolder();
             }
             else
