@@ -1713,9 +1713,16 @@ namespace QuadaFen.Util
                 return false;
             }
 
-            object exifOrientationFlag;
-            using (ExifReader reader = new ExifReader(originalPath))
-                reader.GetTagValue(ExifTags.Orientation, out exifOrientationFlag);
+            object exifOrientationFlag = null;
+            try
+            {
+                using (ExifReader reader = new ExifReader(originalPath))
+                    reader.GetTagValue(ExifTags.Orientation, out exifOrientationFlag);
+            }
+            catch (ExifLibException)
+            {
+                exifOrientationFlag = null;
+            }
             // The EXIF orientation tag is parsed as an int. A missing tag becomes -1, which
             // GetImageRotate turns into 0 degrees.
             int angle = exifOrientationFlag == null ? -1 : Int32.Parse(exifOrientationFlag.ToString());
