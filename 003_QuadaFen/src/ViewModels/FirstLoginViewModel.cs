@@ -317,8 +317,8 @@ namespace QuadaFen.ViewModels
             }
 
             // SelectedNation is set only when a nation with id "CN" is returned, and the next
-            // lookup dereferences it. The same holds for SelectedProvince and SelectedCity in the
-            // following steps: each lookup needs the previous saved id to match a returned item.
+            // lookup dereferences it. The city and county lists are loaded only when the previous
+            // saved id matches a returned item.
             var provinces = await firstLoginDataStore.GetProvinceList(SelectedNation.Id, 0);
             foreach (Province provincesArg in provinces)
             {
@@ -336,6 +336,11 @@ namespace QuadaFen.ViewModels
                 }
             }
 
+            if (SelectedProvince == null)
+            {
+                return;
+            }
+
             var cities = await firstLoginDataStore.GetCityList(SelectedProvince.Id, 0);
             foreach (City cArg in cities)
             {
@@ -351,6 +356,11 @@ namespace QuadaFen.ViewModels
                         SelectedCity = city;
                     }
                 }
+            }
+
+            if (SelectedCity == null)
+            {
+                return;
             }
 
             var counties = await firstLoginDataStore.GetCountyList(SelectedCity.Id, 0);
