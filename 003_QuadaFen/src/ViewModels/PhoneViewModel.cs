@@ -115,7 +115,7 @@ namespace QuadaFen.ViewModels
             Logger.o.Info("PhoneViewModel.CodeCommandFunction");
 
             // isSubmitted blocks a second code request until the countdown completes or a commit
-            // succeeds; a failed send leaves it true, so no further request is sent from here.
+            // succeeds; a failed send clears it so the request can be retried.
             if (!isSubmitted)
             {
                 isSubmitted = true;
@@ -127,6 +127,7 @@ namespace QuadaFen.ViewModels
                 }
                 else
                 {
+                    isSubmitted = false;
                     await PopupAlert.Display(Resources.AppResources.Warning, Resources.AppResources.CodeSendFailed,
                         Resources.AppResources.Return);
                 }
