@@ -212,10 +212,11 @@ namespace QuadaFen.ViewModels
             IsOffline = await Utility.IsOffline();
             if (IsOffline == false)//online
             {
-                // If a load is already running, return without clearing the list or touching the
-                // flags the other load owns.
+                // If a load is already running, hide the pull-to-refresh indicator and return
+                // without clearing the list or touching the other flags the other load owns.
                 if (!runningSemaphore.Wait(0))
                 {
+                    IsManualLoading = false;
                     return;
                 }
                 IsBusy = true;
