@@ -55,6 +55,10 @@ namespace QuadaFen.ViewModels
                     {
                         item.IsVisible = false;
                     }
+                    else
+                    {
+                        item.IsVisible = true;
+                    }
                 }
             }
 
