@@ -94,7 +94,7 @@ namespace QuadaFen.ViewModels
             {
                 this.SetProperty(ref warrantyCardId, value);
                 // Fire-and-forget: the setter returns before the card loads, and exceptions from
-                // the async void load are not observed.
+                // the async void load are caught and logged inside it.
                 LoadWarrantyCardById(value);
             }
         }
@@ -385,6 +385,8 @@ namespace QuadaFen.ViewModels
         {            
             Logger.o.Info("WarrantyCardViewModel.LoadWarrantyCardById");
 
+            try
+            {
             var card = await Utility.GetWarrantyCardDataStore().GetItemAsync(warrantyCardId);
             // An unknown id leaves all earlier values in place and does not clear the screen.
             if (card == null)
@@ -457,6 +459,11 @@ namespace QuadaFen.ViewModels
             else
             {
                 IsOtherApplication = false;
+            }
+            }
+            catch (Exception ex)
+            {
+                Logger.o.Info("WarrantyCardViewModel.LoadWarrantyCardById error: " + ex);
             }
         }
     }
