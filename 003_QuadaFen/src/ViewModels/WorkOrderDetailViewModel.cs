@@ -1542,7 +1542,11 @@ namespace QuadaFen.ViewModels
             await PopupRefreshing.DisplayAsync();
 
             var location = await Utility.GetGeolocation(cancellation.Token);
-            if (location != null)
+            if (SelectedServiceDepartment == null)
+            {
+                await PopupAlert.Display(AppResources.SubmitFailed, AppResources.FillAll, AppResources.Return, true);
+            }
+            else if (location != null)
             {
                 CompleteTime = DateTime.Now;
                 CurrentLocation = location;
@@ -1956,7 +1960,8 @@ namespace QuadaFen.ViewModels
 
             await PopupRefreshing.DisplayAsync();
 
-            // A reason already loaded with the order skips the prompt and the loop entirely.
+            // Any reason from an earlier reject is cleared so the prompt always asks for a new one.
+            RejectReason = string.Empty;
             while (string.IsNullOrEmpty(RejectReason))
             {
                 RejectReason = await PopupPrompt.DisplayAsync(AppResources.ConfirmReject, AppResources.RejectReasonPrompt, AppResources.RejectWorkOrder);
@@ -2420,9 +2425,9 @@ namespace QuadaFen.ViewModels
             item.ServiceType = null;
             item.ServiceMembers = new List<ServiceMember>();
             item.ServiceTypeList = new List<ServiceType>();
-            // The visit number is the count plus one, e.g. the third visit gets "3"; after a
-            // deletion this can repeat an existing number.
-            item.SegNo = (WorkOrderSegmentList.Count + 1).ToString();
+            // The visit number is the highest existing number plus one, so a deletion never
+            // makes it repeat an existing number.
+            item.SegNo = (WorkOrderSegmentList.Select(s => int.TryParse(s.SegNo, out int n) ? n : 0).DefaultIfEmpty(0).Max() + 1).ToString();
             item.WorkDescription = "";
             item.WorkOrderNo = null;
             item.WorkStatus = null;
@@ -2549,12 +2554,13 @@ namespace QuadaFen.ViewModels
                 WorkOrder value = await workOrderDataStore.GetEditItemAsync(workOrderNo);
                 item = value;
             }
-            // On a missing order the refresh popup is left open and the busy flag cleared; no
+            // On a missing order the refresh popup is closed and the busy flag cleared; no
             // field of the page is filled.
             if (item == null)
             {
                 Logger.o.Info("WorkOrderDetailViewModel.LoadWorkOrderNo.Item NUll");
                 IsBusy = false;
+                await PopupRefreshing.Close();
                 return;
             }
 
