@@ -20,9 +20,9 @@ namespace QuadaFen.Views
 			InitializeComponent();
 			Children.Add(new DispatchingPage(myDetailViewModel){Title = AppResources.Detail});
 			Children.Add(new WorkOrderLogPage(myDetailViewModel));
-			// This listens to the page's own property changes, and the handler then reads the view
+			// This listens to the view model's property changes, and the handler then reads the view
 			// model's state.
-			PropertyChanged += ViewModel_PropertyChanged;
+			myDetailViewModel.PropertyChanged += ViewModel_PropertyChanged;
 		}
 
 		void ViewModel_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
