@@ -144,7 +144,7 @@ namespace QuadaFen.Views
                 // the viewer's starting position matches this list order, not only the slots that
                 // hold a picture. A match also needs HasPicture, so a slot that was emptied is
                 // never chosen as the start.
-                int index = myPictures.FindIndex(p => p.Equals(pic) && p.HasPicture);
+                int index = myPictures.FindIndex(p => p != null && p.Equals(pic) && p.HasPicture);
 
                 // A negative index would be out of range for the viewer. Returning here leaves the
                 // page unchanged and opens no viewer.
