@@ -15,6 +15,7 @@ namespace QuadaFen.Views
             get;
             set;
         }
+        private bool _pageLoaded;
         #endregion
 
         #region "Main"
@@ -28,7 +29,7 @@ namespace QuadaFen.Views
 
         #region "Internal Function"
         /// <summary>
-        /// Shows the loading overlay each time the page appears. MediaPlayerWebView_Navigated
+        /// Shows the loading overlay until the web view has loaded once. MediaPlayerWebView_Navigated
         /// closes it once the page has loaded.
         /// </summary>
         protected override async void OnAppearing()
@@ -36,7 +37,8 @@ namespace QuadaFen.Views
             base.OnAppearing();
             // Records the navigation stack depth at the moment this page is shown.
             CurrentPageLevel = Shell.Current.Navigation.NavigationStack.Count;
-            await PopupRefreshing.DisplayAsync();
+            if (!_pageLoaded)
+                await PopupRefreshing.DisplayAsync();
         }
         #endregion
 
@@ -47,6 +49,7 @@ namespace QuadaFen.Views
         /// </summary>
         private async void MediaPlayerWebView_Navigated(object sender, WebNavigatedEventArgs e)
         {
+            _pageLoaded = true;
             Logger.o.Info("SERVICEMANUAL:PopupRefreshing.Close");
             await PopupRefreshing.Close();
         }
