@@ -405,15 +405,14 @@ namespace QuadaFen.Views
                             {
                                 string[] parts = { AppResources.InternalStorage, AppResources.ExternalStorage };
                                 var selected = await DisplayActionSheet(AppResources.DownloadOptions, AppResources.Cancel, null, parts);
-                                // The chosen button is matched against these literal captions; any
-                                // other result, including Cancel or dismissing the sheet, falls
-                                // through to the Type 0 download.
-                                if (selected == "Internal Storage" || selected == "内部存储")
+                                // The chosen button is matched against the localized captions;
+                                // Cancel or dismissing the sheet starts no download.
+                                if (selected == AppResources.InternalStorage)
                                 {
                                     _viewModel.Download.Type = 1;
                                     await _viewModel.OnInternalStorageCommand();
                                 }
-                                else
+                                else if (selected == AppResources.ExternalStorage)
                                 {
                                     _viewModel.Download.Type = 0;
                                     await _viewModel.OnDownloadCommand();
