@@ -31,7 +31,7 @@ namespace QuadaFen.Views
             // 添加屏幕方向变化的监听
             Xamarin.Essentials.DeviceDisplay.MainDisplayInfoChanged += OnMainDisplayInfoChanged;
 
-            this.PropertyChanged += ViewModel_PropertyChanged;
+            _viewModel.PropertyChanged += ViewModel_PropertyChanged;
         }
 
         private void ViewModel_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
