@@ -175,6 +175,8 @@ namespace QuadaFen.Views
 				item.IsChecked = false;
 				item.IsVisible = true;
 			}
+			ChangeFromBackground();
+			ChangeSiteOrNotBackground();
 		}
 
 		private async void Cancel_Clicked(object sender, System.EventArgs e)
