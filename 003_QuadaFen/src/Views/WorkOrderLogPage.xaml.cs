@@ -138,7 +138,11 @@ namespace QuadaFen.Views
 
                 // The view model decides whether this step can be taken from the current status.
                 if (_WorkOrderViewModel.BeginAllowed == false)
+                {
+                    App.IsPress = false;
+                    UserDialogs.Instance.HideLoading();
                     return;
+                }
 
                 _ = Navigation.PushModalAsync(new AskCheckInPage(
                     WorkOrderItem,
@@ -196,7 +200,11 @@ namespace QuadaFen.Views
                 App.IsPress = true;
 
                 if (_WorkOrderViewModel.DispatchingAllowed == false)
+                {
+                    App.IsPress = false;
+                    UserDialogs.Instance.HideLoading();
                     return;
+                }
 
                 _ = Navigation.PushModalAsync(new AskCheckInPage(
                     WorkOrderItem,
@@ -267,7 +275,11 @@ namespace QuadaFen.Views
                 App.IsPress = true;
 
                 if (_WorkOrderViewModel.DeparturingAllowed == false)
+                {
+                    App.IsPress = false;
+                    UserDialogs.Instance.HideLoading();
                     return;
+                }
                 _ = Navigation.PushModalAsync(new AskCheckInPage(
                     WorkOrderItem,
                     _LastWorkOrderList,
@@ -335,7 +347,11 @@ namespace QuadaFen.Views
                 App.IsPress = true;
 
                 if (_WorkOrderViewModel.ArrivedAllowed == false)
+                {
+                    App.IsPress = false;
+                    UserDialogs.Instance.HideLoading();
                     return;
+                }
 
                 _ = Navigation.PushModalAsync(new AskCheckInPage(
                     WorkOrderItem,
@@ -404,7 +420,11 @@ namespace QuadaFen.Views
                 App.IsPress = true;
 
                 if (_WorkOrderViewModel.FinishingAllowed == false)
+                {
+                    App.IsPress = false;
+                    UserDialogs.Instance.HideLoading();
                     return;
+                }
 
                 // Finishing (status 6 in the sequence) goes through the work hours page, which
                 // receives the order loaded from the server.
@@ -431,7 +451,11 @@ namespace QuadaFen.Views
                 App.IsPress = true;
 
                 if (_WorkOrderViewModel.FinishedAllowed == false)
+                {
+                    App.IsPress = false;
+                    UserDialogs.Instance.HideLoading();
                     return;
+                }
 
                 _ = Navigation.PushModalAsync(new AskCheckInPage(
                     WorkOrderItem,
@@ -480,7 +504,11 @@ namespace QuadaFen.Views
                 App.IsPress = true;
 
                 if (_WorkOrderViewModel.CompletedAllowed == false)
+                {
+                    App.IsPress = false;
+                    UserDialogs.Instance.HideLoading();
                     return;
+                }
 
                 _ = Navigation.PushModalAsync(new AskCheckInPage(
                     WorkOrderItem,
@@ -532,11 +560,11 @@ namespace QuadaFen.Views
                 {
                     _workOrderInfo = await WorkOrderService.GetAPIWorkOrder(WorkOrderItem.WorkOrderId);
 
-                    //如果工單狀態<=TW_7,重抓工單異動檔
-                    if ((_workOrderInfo.WorkOrderStatusId - 7) <= ConnVariables.serviceStatusCodeId)
-                        await WorkOrderService.GetAPIWorkOrderLog(_workOrderInfo.WorkOrderId);
-                    else if (_workOrderInfo.WorkOrderStatusId == ConnVariables.serviceStatusCodeId + 1)
+                    if (_workOrderInfo.WorkOrderStatusId == ConnVariables.serviceStatusCodeId + 1)
                         await WorkOrderService.InsertWorkOrderLog(_workOrderInfo.WorkOrderId, ConnVariables.serviceStatusCodeId, _workOrderInfo.OrgFrom, _workOrderInfo.OrgTo, isUpdateStataus: true);
+                    //如果工單狀態<=TW_7,重抓工單異動檔
+                    else if ((_workOrderInfo.WorkOrderStatusId - 7) <= ConnVariables.serviceStatusCodeId)
+                        await WorkOrderService.GetAPIWorkOrderLog(_workOrderInfo.WorkOrderId);
                     else
                         await WorkOrderService.InsertWorkOrderLog(_workOrderInfo.WorkOrderId, ConnVariables.serviceStatusCodeId, _workOrderInfo.OrgFrom, _workOrderInfo.OrgTo);
                 }
@@ -548,7 +576,7 @@ namespace QuadaFen.Views
                         // whatever page Shell reports as current once the route change ends.
                         await Shell.Current.GoToAsync($"///ordershell?WorkOrderId={WorkOrderItem.WorkOrderId}").ContinueWith((_) =>
                         {
-                            Shell.Current.CurrentPage.DisplayAlert(ZalviTra.WorkOrderLC.GetString("hint", AppSetting.culture), ZalviTra.WorkOrderLC.GetString("work_order_id", AppSetting.culture) + WorkOrderItem.WorkOrderId + ZalviTra.WorkOrderLC.GetString("notexist", AppSetting.culture), ZalviTra.WorkOrderLC.GetString("gotIt", AppSetting.culture));
+                            MainThread.BeginInvokeOnMainThread(() => Shell.Current.CurrentPage.DisplayAlert(ZalviTra.WorkOrderLC.GetString("hint", AppSetting.culture), ZalviTra.WorkOrderLC.GetString("work_order_id", AppSetting.culture) + WorkOrderItem.WorkOrderId + ZalviTra.WorkOrderLC.GetString("notexist", AppSetting.culture), ZalviTra.WorkOrderLC.GetString("gotIt", AppSetting.culture)));
                         });
                     });
                     NLog.LogManager.GetCurrentClassLogger().Error($"工單{this.WorkOrderItem.WorkOrderId}不存在");
@@ -597,6 +625,9 @@ namespace QuadaFen.Views
                 }
             }).ContinueWith(x =>
             {
+                if (_workOrderInfo == null)
+                    return;
+
                 //工單主檔資訊 - UI
                 MainThread.BeginInvokeOnMainThread(async () =>
                 {
@@ -604,7 +635,9 @@ namespace QuadaFen.Views
                     // any log row written in the try block. The view model takes its status from
                     // the first entry only.
                     _LastWorkOrderList = await WorkOrderService.GetOffLastWorkOrderLog(_workOrderInfo.WorkOrderId);
-                    _WorkOrderViewModel.WorkOrderStatusId = _LastWorkOrderList.FirstOrDefault().WorkOrderStatusId;
+                    var lastWorkOrderLogInfo = _LastWorkOrderList.FirstOrDefault();
+                    if (lastWorkOrderLogInfo != null)
+                        _WorkOrderViewModel.WorkOrderStatusId = lastWorkOrderLogInfo.WorkOrderStatusId;
                 });
                 
                 //工單異動檔 - UI
