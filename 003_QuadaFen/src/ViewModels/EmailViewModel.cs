@@ -31,8 +31,8 @@ namespace QuadaFen.ViewModels {
 
         private async void CommitCommandFunction() {
             Util.Logger.o.Info("EmailViewModel.CommitCommandFunction");
-            // Only the first commit goes through; isSubmitted is never reset, so a failed attempt
-            // cannot be retried on this instance.
+            // A second commit is refused while one runs or after one succeeded; a failed attempt
+            // clears isSubmitted so it can be retried.
             if(!isSubmitted) {
                 isSubmitted = true;
                 // The language code sent with the change request is always "en".
@@ -40,6 +40,7 @@ namespace QuadaFen.ViewModels {
                     await PopupAlert.Display(AppResources.Submittedsuccessfully, AppResources.CheckNewEmail, AppResources.Close, true);
                     Email = "";
                 } else {
+                    isSubmitted = false;
                     await PopupAlert.Display(AppResources.Warning, AppResources.EmailSendFail, AppResources.Return, true);
                 }
             }            
