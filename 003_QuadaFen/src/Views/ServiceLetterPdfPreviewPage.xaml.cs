@@ -93,16 +93,14 @@ namespace QuadaFen.Views
                             {
                                 string downloadAction = await DisplayActionSheet(AppResources.DownloadOptions, AppResources.Cancel, null, downloadArr);
 
-                                // Compared with literal strings rather than
-                                // AppResources.InternalStorage, so only these two labels choose
-                                // internal storage; any other choice, including Cancel or a
-                                // dismissed sheet, goes to the temporary download.
-                                if ((downloadAction == "Internal Storage") || (downloadAction == "内部存储"))
+                                // Both choices are matched by their resource strings; Cancel or a
+                                // dismissed sheet starts no download.
+                                if (downloadAction == AppResources.InternalStorage)
                                 {
                                     _viewModel.Download.Type = 1;
                                     await _viewModel.OnInternalStorageCommand();
                                 }
-                                else
+                                else if (downloadAction == AppResources.ExternalStorage)
                                 {
                                     _viewModel.Download.Type = 0;
                                     await _viewModel.OnDownloadCommand();

@@ -374,7 +374,7 @@ namespace QuadaFen.Views
                                 {
                                     var result = await DisplayActionSheet(AppResources.DownloadOptions, AppResources.Cancel, null, AppResources.InternalStorage, AppResources.ExternalStorage);
 
-                                    if (result == "Internal Storage" || result == "内部存储")
+                                    if (result == AppResources.InternalStorage)
                                     {
                                         // Type 1 marks an internal-storage copy, which the back
                                         // check does not delete.

@@ -360,9 +360,8 @@ namespace QuadaFen.Views
                                 // and Cancel or an unknown choice saves nothing.
                                 string[] arr = { AppResources.InternalStorage, AppResources.ExternalStorage };
                                 var action = await DisplayActionSheet(AppResources.DownloadOptions, AppResources.Cancel, null, arr);
-                                // Internal storage is matched by its English and Chinese labels,
-                                // external by the resource string.
-                                if (action == "Internal Storage" || action == "内部存储")
+                                // Both choices are matched by their resource strings.
+                                if (action == AppResources.InternalStorage)
                                 {
                                     _viewModel.Download.Type = 1;
                                     await _viewModel.OnInternalStorageCommand();

@@ -84,7 +84,7 @@ namespace QuadaFen.Views
                     {
                         string[] arr = { AppResources.InternalStorage, AppResources.ExternalStorage };
                         string selected = await DisplayActionSheet(AppResources.DownloadOptions, AppResources.Cancel, null, arr);
-                        if (selected == "Internal Storage" || selected == "内部存储")
+                        if (selected == AppResources.InternalStorage)
                         {
                             _viewModel.Download.Type = 1;
                             await _viewModel.OnInternalStorageCommand();
