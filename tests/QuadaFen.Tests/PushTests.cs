@@ -42,6 +42,12 @@ namespace QuadaFen.Tests
             s.Phone.OpenPush(PushOpenPage.WorkOrderBeforeDispatchDetail, "WO20250602001");
             Assert.True(s.Phone.WaitFor(p => p.CurrentPage is DispatchingPage && p.Show().Contains("WO20250602001")), s.Phone.Show());
             Assert.Equal(0, s.Phone.Push.Badge);
+
+            s.Phone.Back();
+            Assert.True(s.Phone.WaitFor(Home), s.Phone.Show());
+            s.Phone.OpenPush(PushOpenPage.WorkOrderBeforeDispatchDetail, "WO20250699999");
+            Assert.True(s.Phone.WaitFor(p => p.CurrentPage is DispatchingPage), s.Phone.Show());
+            s.NoPopup();
         }
 
         [Fact]

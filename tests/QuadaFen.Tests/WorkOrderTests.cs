@@ -264,6 +264,8 @@ namespace QuadaFen.Tests
             s.Phone.Type(Ui.R("EnterWorkingDescription"), "Check the engine");
             s.Tap(Ui.R("ServiceMember"));
             Assert.True(s.On<ServiceMemberPage>(), s.Phone.Show());
+            s.Phone.Type("SearchNameBar", "李");
+            s.Phone.Type("SearchNameBar", "张");
             s.Tap("张工");
             s.Phone.Back();
             Assert.True(s.On<DispatchingPage>("张工"), s.Phone.Show());
