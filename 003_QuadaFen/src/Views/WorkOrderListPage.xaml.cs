@@ -21,7 +21,7 @@ namespace QuadaFen.Views
         {
             InitializeComponent();
             WorkOrderListView.ItemTemplate = CreateWorkOrderItemTemplate();
-            WorkOrderListView.FooterTemplate = new DataTemplate(new mq { parentValues = new object[] { this } }.LoadDataTemplate);
+            WorkOrderListView.FooterTemplate = new DataTemplate(new LoadingFooter { parentValues = new object[] { this } }.LoadDataTemplate);
             PageType = pageType;
             // The second argument is left null for this entry point, and no theme subscription is
             // made.
@@ -34,7 +34,7 @@ namespace QuadaFen.Views
         {
             InitializeComponent();
             WorkOrderListView.ItemTemplate = CreateWorkOrderItemTemplate();
-            WorkOrderListView.FooterTemplate = new DataTemplate(new mq { parentValues = new object[] { this } }.LoadDataTemplate);
+            WorkOrderListView.FooterTemplate = new DataTemplate(new LoadingFooter { parentValues = new object[] { this } }.LoadDataTemplate);
             // Only this constructor subscribes to theme changes, so pages built from a page type
             // never recolour their tabs when the theme switches. The subscription is keyed to this
             // page and is never removed here.
@@ -324,7 +324,7 @@ namespace QuadaFen.Views
             }
         }
 
-        private sealed partial class mq
+        private sealed partial class LoadingFooter
         {
             /// <summary>
             /// The elements whose resources the footer template looks in before the application's.

@@ -5,7 +5,7 @@ namespace QuadaFen.Views
 {
     public partial class WorkOrderListPage : ContentPage
     {
-        private sealed partial class mq
+        private sealed partial class LoadingFooter
         {
             internal object LoadDataTemplate()
             {
