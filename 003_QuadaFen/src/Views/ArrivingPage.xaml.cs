@@ -30,7 +30,7 @@ namespace QuadaFen.Views
         public ArrivingPage(string pageType, string workOrderNo, string workOrderSegmentNo = null)
         {
             BindingContext = _viewModel = ViewModelFactory.Factory.GetViewModel(
-                typeof(WorkOrderDetailViewModel), pageType, workOrderNo, workOrderSegmentNo) as WorkOrderDetailViewModel;
+                typeof(WorkOrderDetailViewModel), pageType, workOrderNo, workOrderSegmentNo);
             InitializeComponent();
         }
 

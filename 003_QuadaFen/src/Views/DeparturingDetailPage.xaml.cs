@@ -12,7 +12,7 @@ namespace QuadaFen.Views
         {
             // Cast with "as": if the factory returns another type, viewModel is null and the
             // detail tab gets null.
-            var viewModel = ViewModelFactory.Factory.GetViewModel(typeof(WorkOrderDetailViewModel), pageType, workOrderNo, workOrderSegmentNo) as WorkOrderDetailViewModel;
+            var viewModel = ViewModelFactory.Factory.GetViewModel(typeof(WorkOrderDetailViewModel), pageType, workOrderNo, workOrderSegmentNo);
             BindingContext = viewModel;
             // BindingContext is set before InitializeComponent so the XAML bindings resolve
             // against the view model at once.

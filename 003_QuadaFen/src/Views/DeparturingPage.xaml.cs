@@ -23,7 +23,7 @@ namespace QuadaFen.Views
         {
             // The factory result is cast with "as", so a non-matching view model leaves _viewModel
             // null and OnAppearing would then throw.
-            BindingContext = _viewModel = ViewModelFactory.Factory.GetViewModel(typeof(WorkOrderDetailViewModel),pageType, workOrderNo, workOrderSegmentNo) as WorkOrderDetailViewModel;
+            BindingContext = _viewModel = ViewModelFactory.Factory.GetViewModel(typeof(WorkOrderDetailViewModel),pageType, workOrderNo, workOrderSegmentNo);
             InitializeComponent();
         }
 

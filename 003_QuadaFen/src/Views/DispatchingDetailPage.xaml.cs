@@ -14,7 +14,7 @@ namespace QuadaFen.Views
 		public DispatchingDetailPage(string pageType, string workOrderNo, string workOrderSegmentNo = null)
 		{
 			myDetailViewModel = ViewModelFactory.Factory.GetViewModel(typeof(WorkOrderDetailViewModel), pageType,
-				workOrderNo, workOrderSegmentNo) as WorkOrderDetailViewModel;
+				workOrderNo, workOrderSegmentNo);
 			BindingContext = myDetailViewModel;
 
 			InitializeComponent();

@@ -12,7 +12,7 @@ namespace QuadaFen.Views
         {
             // The factory returns an object typed as a base class, so the cast fails if it builds
             // anything other than a WorkOrderDetailViewModel.
-            BindingContext = _viewModel = (WorkOrderDetailViewModel)ViewModelFactory.Factory.GetViewModel(typeof(WorkOrderDetailViewModel), pageType, workOrderNo, workOrderSegmentNo);
+            BindingContext = _viewModel = ViewModelFactory.Factory.GetViewModel(typeof(WorkOrderDetailViewModel), pageType, workOrderNo, workOrderSegmentNo);
             InitializeComponent();
         }
 

@@ -19,7 +19,7 @@ namespace QuadaFen.Views
         public FinishedDetailPage(string pageType, string workOrderNo, string workOrderSegmentNo = null)
         {
             // The result is null if the factory returns some other type.
-            var viewModel = ViewModelFactory.Factory.GetViewModel(typeof(WorkOrderDetailViewModel),pageType,workOrderNo,workOrderSegmentNo) as WorkOrderDetailViewModel;
+            var viewModel = ViewModelFactory.Factory.GetViewModel(typeof(WorkOrderDetailViewModel),pageType,workOrderNo,workOrderSegmentNo);
 
             BindingContext = viewModel;
 

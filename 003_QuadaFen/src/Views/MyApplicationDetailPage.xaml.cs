@@ -15,7 +15,7 @@ namespace QuadaFen.Views
         {
             // The view model is built and assigned before InitializeComponent so the XAML bindings
             // resolve against it as the page is created.
-            BindingContext = _viewModel = (WorkOrderDetailViewModel)ViewModelFactory.Factory.GetViewModel(typeof(WorkOrderDetailViewModel), pageType, workOrderNo, null);
+            BindingContext = _viewModel = ViewModelFactory.Factory.GetViewModel(typeof(WorkOrderDetailViewModel), pageType, workOrderNo, null);
 
             InitializeComponent();
         }

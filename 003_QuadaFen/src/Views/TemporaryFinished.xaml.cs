@@ -23,7 +23,7 @@ namespace QuadaFen.Views
 
         public TemporaryFinishedPage(string pageType, string workOrderNo, string workOrderSegmentNo = null)
         {
-            BindingContext = _viewModel = (WorkOrderDetailViewModel)ViewModelFactory.Factory.GetViewModel(
+            BindingContext = _viewModel = ViewModelFactory.Factory.GetViewModel(
                 typeof(WorkOrderDetailViewModel), pageType, workOrderNo, workOrderSegmentNo);
             InitializeComponent();
         }

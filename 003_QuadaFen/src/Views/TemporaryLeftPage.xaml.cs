@@ -11,7 +11,7 @@ namespace QuadaFen.Views
         public TemporaryLeftPage(string pageType, string workOrderNo, string workOrderSegmentNo = null)
         {
             // The cast yields null for another view-model type, and OnAppearing would then throw.
-            BindingContext = _viewModel = ViewModelFactory.Factory.GetViewModel<WorkOrderDetailViewModel>(pageType, workOrderNo, workOrderSegmentNo) as WorkOrderDetailViewModel;
+            BindingContext = _viewModel = ViewModelFactory.Factory.GetViewModel<WorkOrderDetailViewModel>(pageType, workOrderNo, workOrderSegmentNo);
             InitializeComponent();
         }
 
