@@ -1,5 +1,5 @@
 // Stands in for the Android.Runtime part of Mono.Android (Xamarin.Android): only the types and members the
-// binding code in 002_Com uses. No Android runtime or Java VM exists here, so whatever needs one throws.
+// binding code in MeldaVo.Android uses. No Android runtime or Java VM exists here, so whatever needs one throws.
 using System;
 using Java.Interop;
 

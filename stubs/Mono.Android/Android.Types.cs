@@ -1,5 +1,5 @@
 // Stands in for the Android.App, Android.Content and Android.OS types of Mono.Android that the binding code in
-// 002_Com names (as parameter and return types only).
+// MeldaVo.Android names (as parameter and return types only).
 using System;
 using Android.Runtime;
 using Java.Interop;

@@ -1,4 +1,4 @@
-// Stands in for Java.Interop (shipped with Mono.Android): only the types and members the binding code in 002_Com
+// Stands in for Java.Interop (shipped with Mono.Android): only the types and members the binding code in MeldaVo.Android
 // uses. No Java VM exists here, so member look-ups and calls throw NotSupportedException.
 using System;
 using System.Runtime.InteropServices;

@@ -1,4 +1,4 @@
-// Stands in for the Java.Lang part of Mono.Android: only the types and members the binding code in 002_Com uses.
+// Stands in for the Java.Lang part of Mono.Android: only the types and members the binding code in MeldaVo.Android uses.
 // No Java VM exists here: wrapping a live Java reference throws NotSupportedException.
 using System;
 using Android.Runtime;
