@@ -64,7 +64,7 @@ namespace QuadaFen.Views
                 _viewModel.SerialNumber = serialNumber;
                 if (Device.RuntimePlatform == Device.iOS)
                 {
-                    _viewModel.Download.Type = 0;
+                    _viewModel.Download.Type = DownloadOptions.OtherApps;
                     await _viewModel.OnDownloadCommand();
                 }
                 else
@@ -75,12 +75,12 @@ namespace QuadaFen.Views
                     var selected = await DisplayActionSheet(AppResources.DownloadOptions, AppResources.Cancel, null, parts);
                     if (selected == AppResources.InternalStorage)
                     {
-                        _viewModel.Download.Type = 1;
+                        _viewModel.Download.Type = DownloadOptions.InternalStorage;
                         await _viewModel.OnInternalStorageCommand();
                     }
                     else if (selected == AppResources.ExternalStorage)
                     {
-                        _viewModel.Download.Type = 0;
+                        _viewModel.Download.Type = DownloadOptions.OtherApps;
                         await _viewModel.OnDownloadCommand();
                     }
                 }

@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using QuadaFen.Consts;
 using QuadaFen.Resources;
 using QuadaFen.Util;
 using QuadaFen.ViewModels;
@@ -41,7 +42,7 @@ namespace QuadaFen.Views
         {
             // Only temporary downloads are removed; clearing the path keeps a later disappearance
             // from deleting the file twice.
-            if (!String.IsNullOrEmpty(_viewModel.Download.Path) && _viewModel.Download.Type == 0)
+            if (!String.IsNullOrEmpty(_viewModel.Download.Path) && _viewModel.Download.Type == DownloadOptions.OtherApps)
             {
                 Utility.RemovePDF(_viewModel.Download.Path);
                 _viewModel.Download.Path = string.Empty;
@@ -86,7 +87,7 @@ namespace QuadaFen.Views
                             {
                                 // Type 0 marks the file as temporary, so OnDisappearing deletes
                                 // it; type 1 files are kept.
-                                _viewModel.Download.Type = 0;
+                                _viewModel.Download.Type = DownloadOptions.OtherApps;
                                 await _viewModel.OnDownloadCommand();
                             }
                             else
@@ -97,12 +98,12 @@ namespace QuadaFen.Views
                                 // dismissed sheet starts no download.
                                 if (downloadAction == AppResources.InternalStorage)
                                 {
-                                    _viewModel.Download.Type = 1;
+                                    _viewModel.Download.Type = DownloadOptions.InternalStorage;
                                     await _viewModel.OnInternalStorageCommand();
                                 }
                                 else if (downloadAction == AppResources.ExternalStorage)
                                 {
-                                    _viewModel.Download.Type = 0;
+                                    _viewModel.Download.Type = DownloadOptions.OtherApps;
                                     await _viewModel.OnDownloadCommand();
                                 }
                             }
@@ -128,7 +129,7 @@ namespace QuadaFen.Views
             catch (Exception ex)
             {
 
-                _viewModel.Download.Type = 0;
+                _viewModel.Download.Type = DownloadOptions.OtherApps;
                 
                 this.InProgress = false;
 

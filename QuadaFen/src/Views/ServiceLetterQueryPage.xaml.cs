@@ -58,7 +58,7 @@ namespace QuadaFen.Views
             ServiceLetterQueryWebView.RegisterAction((data) => CurrentPage(data));
 
             BindingContext = _viewModel = new ServiceLetterDetailViewModel();
-            _viewModel.Download.Type = 0;
+            _viewModel.Download.Type = DownloadOptions.OtherApps;
 
 
             // On a theme change the current URL is passed through Utility.GetNewUrl and loaded
@@ -367,7 +367,7 @@ namespace QuadaFen.Views
 
                                 if (Device.RuntimePlatform == "iOS")
                                 {
-                                    _viewModel.Download.Type = 0;
+                                    _viewModel.Download.Type = DownloadOptions.OtherApps;
                                     await _viewModel.OnDownloadCommand();
                                 }
                                 else
@@ -378,12 +378,12 @@ namespace QuadaFen.Views
                                     {
                                         // Type 1 marks an internal-storage copy, which the back
                                         // check does not delete.
-                                        _viewModel.Download.Type = 1;
+                                        _viewModel.Download.Type = DownloadOptions.InternalStorage;
                                         await _viewModel.OnInternalStorageCommand();
                                     }
                                     else if (result == AppResources.ExternalStorage)
                                     {
-                                        _viewModel.Download.Type = 0;
+                                        _viewModel.Download.Type = DownloadOptions.OtherApps;
                                         await _viewModel.OnDownloadCommand();
                                     }
                                 }
@@ -405,7 +405,7 @@ namespace QuadaFen.Views
             catch (Exception ex)
             {
                 // Any failure resets the type and the in-progress flag so the button works again.
-                _viewModel.Download.Type = 0;
+                _viewModel.Download.Type = DownloadOptions.OtherApps;
                 InProgress = false;
 
                 Logger.o.Info("DownloadPdfToobar_Clicked:" + ex.Message);

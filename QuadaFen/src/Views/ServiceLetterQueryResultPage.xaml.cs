@@ -43,7 +43,7 @@ namespace QuadaFen.Views
             _viewModel.PublicationNo = PublicationNo;
 
             Logger.o.Info("ServiceLetterQueryWebView().PublicationNo", PublicationNo);
-            _viewModel.Download.Type = 0;
+            _viewModel.Download.Type = DownloadOptions.OtherApps;
 
             // A theme change reloads the current portal URL through GetNewUrl so the page picks up
             // the new theme.
@@ -131,7 +131,7 @@ namespace QuadaFen.Views
             {
                 // Type 0 marks a file saved through the external path; that file is removed before
                 // any back navigation and the path cleared so the removal runs once.
-                if (string.IsNullOrEmpty(_viewModel.Download.Path) == false && _viewModel.Download.Type == 0)
+                if (string.IsNullOrEmpty(_viewModel.Download.Path) == false && _viewModel.Download.Type == DownloadOptions.OtherApps)
                 {
                     Utility.RemovePDF(_viewModel.Download.Path);
                     _viewModel.Download.Path = string.Empty;
@@ -351,7 +351,7 @@ namespace QuadaFen.Views
                             _viewModel.Download.FileName = serviceManualDetail.FileName;
                             if (Device.RuntimePlatform == Device.iOS)
                             {
-                                _viewModel.Download.Type = 0;
+                                _viewModel.Download.Type = DownloadOptions.OtherApps;
                                 await _viewModel.OnDownloadCommand();
                             }
                             else
@@ -363,12 +363,12 @@ namespace QuadaFen.Views
                                 // Both choices are matched by their resource strings.
                                 if (action == AppResources.InternalStorage)
                                 {
-                                    _viewModel.Download.Type = 1;
+                                    _viewModel.Download.Type = DownloadOptions.InternalStorage;
                                     await _viewModel.OnInternalStorageCommand();
                                 }
                                 else if (action == AppResources.ExternalStorage)
                                 {
-                                    _viewModel.Download.Type = 0;
+                                    _viewModel.Download.Type = DownloadOptions.OtherApps;
                                     await _viewModel.OnDownloadCommand();
                                 }
                             }
@@ -390,7 +390,7 @@ namespace QuadaFen.Views
             {
                 // After a failure Type goes back to 0, the default used by CanGoBack for removing
                 // saved files.
-                _viewModel.Download.Type = 0;
+                _viewModel.Download.Type = DownloadOptions.OtherApps;
                 InProgress = false;
                 Logger.o.Info("DownloadPdfToobar_Clicked:" + ex.Message);
             }

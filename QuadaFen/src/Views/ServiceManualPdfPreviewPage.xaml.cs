@@ -1,3 +1,4 @@
+using QuadaFen.Consts;
 using QuadaFen.Resources;
 using QuadaFen.Util;
 using QuadaFen.ViewModels;
@@ -52,7 +53,7 @@ namespace QuadaFen.Views
         /// </summary>
         protected override void OnDisappearing()
         {
-            if (!string.IsNullOrEmpty(_viewModel.Download.Path) && _viewModel.Download.Type == 0)
+            if (!string.IsNullOrEmpty(_viewModel.Download.Path) && _viewModel.Download.Type == DownloadOptions.OtherApps)
             {
                 Utility.RemovePDF(_viewModel.Download.Path);
                 // Clearing the path keeps a later disappearance from trying to remove the same
@@ -77,7 +78,7 @@ namespace QuadaFen.Views
                     // iOS gets no storage choice and always takes the temporary download path.
                     if (Device.RuntimePlatform == Device.iOS)
                     {
-                        _viewModel.Download.Type = 0;
+                        _viewModel.Download.Type = DownloadOptions.OtherApps;
                         await _viewModel.OnDownloadCommand();
                     }
                     else
@@ -86,12 +87,12 @@ namespace QuadaFen.Views
                         string selected = await DisplayActionSheet(AppResources.DownloadOptions, AppResources.Cancel, null, arr);
                         if (selected == AppResources.InternalStorage)
                         {
-                            _viewModel.Download.Type = 1;
+                            _viewModel.Download.Type = DownloadOptions.InternalStorage;
                             await _viewModel.OnInternalStorageCommand();
                         }
                         else if (!string.IsNullOrEmpty(selected) && selected != AppResources.Cancel)
                         {
-                            _viewModel.Download.Type = 0;
+                            _viewModel.Download.Type = DownloadOptions.OtherApps;
                             await _viewModel.OnDownloadCommand();
                         }
                     }
@@ -106,7 +107,7 @@ namespace QuadaFen.Views
             {
                 // Resets the state after a failure so the Type is back to temporary and the next
                 // tap is not blocked.
-                _viewModel.Download.Type = 0;
+                _viewModel.Download.Type = DownloadOptions.OtherApps;
                 InProgress = false;
                 Logger.o.Info("DownloadPdfToobar_Clicked:" + ex.Message);
             }

@@ -44,7 +44,7 @@ namespace QuadaFen.Views
             _viewModel.SerialNumber = serialNumber;
             Logger.o.Info("ServiceManualQueryWebView().machineModel", machineModel);
             Logger.o.Info("ServiceManualQueryWebView().serialNumber", serialNumber);
-            _viewModel.Download.Type = 0;
+            _viewModel.Download.Type = DownloadOptions.OtherApps;
             MessagingCenter.Subscribe<ThemeService>(this, "ThemeChanged", (sender) =>
             {
                 // The current page is reloaded through Utility.GetNewUrl so that the page picks up
@@ -120,7 +120,7 @@ namespace QuadaFen.Views
             {
                 // A Type 0 download leaves a PDF at Download.Path; it is deleted and the path
                 // cleared on the next back check, so Type 1 (internal storage) files stay.
-                if (!string.IsNullOrEmpty(_viewModel.Download.Path) && _viewModel.Download.Type == 0)
+                if (!string.IsNullOrEmpty(_viewModel.Download.Path) && _viewModel.Download.Type == DownloadOptions.OtherApps)
                 {
                     Utility.RemovePDF(_viewModel.Download.Path);
                     _viewModel.Download.Path = string.Empty;
@@ -398,7 +398,7 @@ namespace QuadaFen.Views
                             _viewModel.Download.Language = ServiceManual.language;
                             if (Device.RuntimePlatform == Device.iOS)
                             {
-                                _viewModel.Download.Type = 0;
+                                _viewModel.Download.Type = DownloadOptions.OtherApps;
                                 await _viewModel.OnDownloadCommand();
                             }
                             else
@@ -409,12 +409,12 @@ namespace QuadaFen.Views
                                 // Cancel or dismissing the sheet starts no download.
                                 if (selected == AppResources.InternalStorage)
                                 {
-                                    _viewModel.Download.Type = 1;
+                                    _viewModel.Download.Type = DownloadOptions.InternalStorage;
                                     await _viewModel.OnInternalStorageCommand();
                                 }
                                 else if (selected == AppResources.ExternalStorage)
                                 {
-                                    _viewModel.Download.Type = 0;
+                                    _viewModel.Download.Type = DownloadOptions.OtherApps;
                                     await _viewModel.OnDownloadCommand();
                                 }
                             }
@@ -434,7 +434,7 @@ namespace QuadaFen.Views
             }
             catch (Exception ex)
             {
-                _viewModel.Download.Type = 0;
+                _viewModel.Download.Type = DownloadOptions.OtherApps;
                 InProgress = false;
                 Logger.o.Info("DownloadPdfToobar_Clicked:" + ex.Message);
             }
