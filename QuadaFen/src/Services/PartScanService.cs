@@ -40,7 +40,6 @@ namespace QuadaFen.Services
         /// </summary>
         public static async Task<string> ScanCodeAsync()
         {
-            string resultReadCode = null;
             var scanCompletion = new TaskCompletionSource<string>();
 
             if (await CheckPerssion())
@@ -61,8 +60,7 @@ namespace QuadaFen.Services
                 customScanPage.Disappearing += (sender, e) => scanCompletion.TrySetResult(null);
                 await Shell.Current.Navigation.PushAsync(customScanPage);
 
-                resultReadCode = await scanCompletion.Task;
-                return resultReadCode;
+                return await scanCompletion.Task;
             }
 
             return null;

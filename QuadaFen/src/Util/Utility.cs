@@ -1721,7 +1721,7 @@ namespace QuadaFen.Util
             }
             catch (ExifLibException)
             {
-                exifOrientationFlag = null;
+                // A picture without EXIF data is taken as unrotated.
             }
             // The EXIF orientation tag is parsed as an int. A missing tag becomes -1, which
             // GetImageRotate turns into 0 degrees.

@@ -2539,20 +2539,17 @@ namespace QuadaFen.ViewModels
             WorkOrder item;
             if (IsExecutable)
             {
-                WorkOrder value = await workOrderDataStore.GetItemAsync(workOrderNo);
-                item = value;
+                item = await workOrderDataStore.GetItemAsync(workOrderNo);
             }
             else if ("我的报修".Equals(PageType))
             {
                 Logger.o.Info("WorkOrderDetailViewModel.LoadWorkOrderNo.GetUpdateItemAsync.2053");
-                WorkOrder value = await workOrderDataStore.GetUpdateItemAsync(workOrderNo);
-                item = value;
+                item = await workOrderDataStore.GetUpdateItemAsync(workOrderNo);
             }
             else
             {
                 Logger.o.Info("WorkOrderDetailViewModel.LoadWorkOrder.GetEditItemAsync.2058");
-                WorkOrder value = await workOrderDataStore.GetEditItemAsync(workOrderNo);
-                item = value;
+                item = await workOrderDataStore.GetEditItemAsync(workOrderNo);
             }
             // On a missing order the refresh popup is closed and the busy flag cleared; no
             // field of the page is filled.
