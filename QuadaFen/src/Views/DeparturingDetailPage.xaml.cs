@@ -10,8 +10,6 @@ namespace QuadaFen.Views
     {
         public DeparturingDetailPage(string pageType, string workOrderNo, string workOrderSegmentNo = null)
         {
-            // Cast with "as": if the factory returns another type, viewModel is null and the
-            // detail tab gets null.
             var viewModel = ViewModelFactory.Factory.GetViewModel(typeof(WorkOrderDetailViewModel), pageType, workOrderNo, workOrderSegmentNo);
             BindingContext = viewModel;
             // BindingContext is set before InitializeComponent so the XAML bindings resolve

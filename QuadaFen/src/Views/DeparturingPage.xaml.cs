@@ -21,8 +21,6 @@ namespace QuadaFen.Views
 
         public DeparturingPage(string pageType, string workOrderNo, string workOrderSegmentNo = null)
         {
-            // The factory result is cast with "as", so a non-matching view model leaves _viewModel
-            // null and OnAppearing would then throw.
             BindingContext = _viewModel = ViewModelFactory.Factory.GetViewModel(typeof(WorkOrderDetailViewModel),pageType, workOrderNo, workOrderSegmentNo);
             InitializeComponent();
         }

@@ -10,8 +10,6 @@ namespace QuadaFen.Views
         WorkOrderDetailViewModel _viewModel;
         public DispatchingPage(string pageType, string workOrderNo, string workOrderSegmentNo = null)
         {
-            // The factory returns an object typed as a base class, so the cast fails if it builds
-            // anything other than a WorkOrderDetailViewModel.
             BindingContext = _viewModel = ViewModelFactory.Factory.GetViewModel(typeof(WorkOrderDetailViewModel), pageType, workOrderNo, workOrderSegmentNo);
             InitializeComponent();
         }

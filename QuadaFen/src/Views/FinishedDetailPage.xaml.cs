@@ -18,7 +18,6 @@ namespace QuadaFen.Views
         /// </summary>
         public FinishedDetailPage(string pageType, string workOrderNo, string workOrderSegmentNo = null)
         {
-            // The result is null if the factory returns some other type.
             var viewModel = ViewModelFactory.Factory.GetViewModel(typeof(WorkOrderDetailViewModel),pageType,workOrderNo,workOrderSegmentNo);
 
             BindingContext = viewModel;

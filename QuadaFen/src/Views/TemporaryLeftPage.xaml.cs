@@ -10,7 +10,6 @@ namespace QuadaFen.Views
         WorkOrderDetailViewModel _viewModel;
         public TemporaryLeftPage(string pageType, string workOrderNo, string workOrderSegmentNo = null)
         {
-            // The cast yields null for another view-model type, and OnAppearing would then throw.
             BindingContext = _viewModel = ViewModelFactory.Factory.GetViewModel<WorkOrderDetailViewModel>(pageType, workOrderNo, workOrderSegmentNo);
             InitializeComponent();
         }
