@@ -94,7 +94,7 @@ namespace QuadaFen.ViewModels
             {
                 this.SetProperty(ref warrantyCardId, value);
                 // Fire-and-forget: the setter returns before the card loads, and exceptions from
-                // the async void load are caught and logged inside it.
+                // loading the card are caught and logged inside the async void load.
                 LoadWarrantyCardById(value);
             }
         }
@@ -385,9 +385,16 @@ namespace QuadaFen.ViewModels
         {            
             Logger.o.Info("WarrantyCardViewModel.LoadWarrantyCardById");
 
+            WarrantyCard card;
             try
             {
-            var card = await Utility.GetWarrantyCardDataStore().GetItemAsync(warrantyCardId);
+                card = await Utility.GetWarrantyCardDataStore().GetItemAsync(warrantyCardId);
+            }
+            catch (Exception ex)
+            {
+                Logger.o.Info("WarrantyCardViewModel.LoadWarrantyCardById error: " + ex);
+                return;
+            }
             // An unknown id leaves all earlier values in place and does not clear the screen.
             if (card == null)
                 return;
@@ -459,11 +466,6 @@ namespace QuadaFen.ViewModels
             else
             {
                 IsOtherApplication = false;
-            }
-            }
-            catch (Exception ex)
-            {
-                Logger.o.Info("WarrantyCardViewModel.LoadWarrantyCardById error: " + ex);
             }
         }
     }
