@@ -57,6 +57,12 @@ namespace QuadaFen.Consts
         public static readonly string LocalUrl = Host + "/local/";
 
         /// <summary>
+        /// Shared-access query of the log container that Logger.UploadStorage appends to a file's
+        /// address, from the environment variable QUADAFEN_LOG_SAS; the app carries none of its own.
+        /// </summary>
+        public static readonly string LogUploadSas = Environment.GetEnvironmentVariable("QUADAFEN_LOG_SAS") ?? string.Empty;
+
+        /// <summary>
         /// Theme passed to the sign-in pages.
         /// </summary>
         public const string AppModelLight = "light";

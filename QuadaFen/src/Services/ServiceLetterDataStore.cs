@@ -32,6 +32,10 @@ namespace QuadaFen.Services
             var serviceLetterItems = new List<ServiceLetterItem>();
             var serviceLetterListDto = await ApiHelper.GetServiceLetterList(new ServiceLetterListRequest
             {
+                CreateDateFrom = createDateFrom,
+                CreateDateTo = createDateTo,
+                ValidFrom = validFrom,
+                ValidTo = validTo,
                 SkipCount = skipCount,
                 Limit = requestedAmount
             });

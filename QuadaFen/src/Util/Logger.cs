@@ -11,6 +11,7 @@ using NLog.Layouts;
 using NLog.Targets;
 using NLog.Targets.Wrappers;
 using NLog.Config;
+using QuadaFen.Consts;
 using QuadaFen.Views;
 
 namespace QuadaFen.Util
@@ -156,7 +157,7 @@ namespace QuadaFen.Util
             // The name is taken after the last '/', so paths must use '/' separators.
             string filename = inFilePath.Split('/').Last();
 
-            string url = @"https://storage.example/catapp/log/" + filename + "?sv=2019-12-12&st=2021-02-28T16%3A00%3A00Z&se=2021-12-31T16%3A00%3A00Z&sr=c&sp=racwdxlt&sig=SAS_SIGNATURE_PLACEHOLDER";
+            string url = @"https://storage.example/catapp/log/" + filename + "?" + Config.LogUploadSas;
             using (HttpClient client = new HttpClient())
             using (StreamContent content = new StreamContent(File.OpenRead(inFilePath)))
             {

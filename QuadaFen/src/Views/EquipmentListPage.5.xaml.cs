@@ -22,9 +22,7 @@ namespace QuadaFen.Views
 			if (Device.RuntimePlatform == Device.iOS)
 				EquipSerialHeaderTab.HorizontalOptions = LayoutOptions.Center;
 			ContentView.Content = collectionView;
-			// The item template is taken from the binding context itself, so each item must
-			// resolve to a DataTemplate.
-			collectionView.SetBinding(CollectionView.ItemTemplateProperty, new Binding("."));
+			collectionView.ItemTemplate = new DataTemplate(CreateEquipmentItemCell);
 			var footerView = DataTemplateExtracter.ExtractAs<StackLayout>("LoadMoreFooterDataTemplate");
 			
 			collectionView.Footer = footerView;
